@@ -121,7 +121,6 @@ public class BuyFuelMenuPump6:MonoBehaviour {
         {
 
             PlayerCarFuelScript.RefuelNow();
-            MoneyScript.SubtractMoney(RefillCost);
             gameObject.SetActive(false);
 
             Debug.LogError("WD_LOG  加油站加油");

@@ -114,7 +114,7 @@ IEnumerator MovePosition(float TargetXPos)
 		}
 		else if (TargetXPos == SliderMax)
 		{
-		if (NextPos.x < 26.7f) {NextPos.x = SliderMax;}
+		if (NextPos.x < 27.03f) {NextPos.x = SliderMax;}
 		}
 		LevelMenu.position = NextPos;
 		yield return null;

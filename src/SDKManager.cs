@@ -360,9 +360,12 @@ public class SDKManager : MonoBehaviour
 
     int showC = 0;
 
+    /// <summary>
+    /// Jumps to the channel's more-games page (type 10).
+    /// </summary>
     public void MoreGame()
     {
-
+        AdShowRequest_Unity(10);
     }
 
 
