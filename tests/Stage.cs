@@ -184,4 +184,387 @@ public abstract class Stage : IDisposable
             Frame(TouchAt(ControlsCam.WorldToScreenPoint(p), TouchPhase.Moved, finger));
         }
     }
+
+    // ---- The level's menus under "UI": pause, settings, level and task menus, fuel menus ----
+
+    GameObject ui;
+    protected PauseButton6 PauseButton;
+    protected PauseMenu6 PauseMenu;
+    protected SettingsMenu6 Settings;
+    protected LevelStartMenu6 LevelStart;
+    protected TaskCompMenu6 TaskComp;
+    protected LevelCompMenu6 LevelComp;
+    protected TaskStartMenu6 TaskStart;
+    protected CamScreenFade6 Fade;
+
+    protected GameObject UI
+    {
+        get { return ui ??= Obj("UI"); }
+    }
+
+    static GameObject Tick(Component button)
+    {
+        GameObject tick = new GameObject("Tick");
+        tick.transform.parent = button.transform;
+        tick.SetActive(false);
+        return tick;
+    }
+
+    /// <summary>The pause button and the pause menu with its submenus, settings among them.</summary>
+    protected void Menus()
+    {
+        PauseButton = Button("PauseButton", UI, 8, 4.4f).gameObject.AddComponent<PauseButton6>();
+        PauseButton.VariableHolderScript = Holder;
+        PauseButton.ControlsCam = ControlsCam;
+        PauseButton.MoreGame = Button("MoreGame", UI, 8, 1);
+        PauseButton.newHelp = Obj("Help1", UI);
+        GameObject pm = Off("PauseMenu", UI);
+        PauseButton.PauseMenu = pm;
+        PauseMenu = pm.AddComponent<PauseMenu6>();
+        Sound(pm);
+        Obj("Panel", pm);
+        Obj("FreeModePanel", pm);
+        PauseMenu.ControlsCam = ControlsCam;
+        PauseMenu.PauseMenuButt = PauseButton.gameObject;
+        PauseMenu.TotalMoneyTxt = Add<TMPro.TextMeshPro>("Money", pm);
+        PauseMenu.newHelp2 = Obj("Help2", pm);
+        PauseMenu.newHelp3 = Off("Help3", pm);
+        PauseMenu.CloseButtColl = Button("Close", pm, 6, 4);
+        PauseMenu.CloseButtAnimation = Anim(PauseMenu.CloseButtColl.gameObject);
+        PauseMenu.SettingsMenu = Off("SettingsMenu", pm);
+        PauseMenu.SettingsMenuButtColl = Button("Settings", pm, -6, 3);
+        PauseMenu.SettingsMenuButtAnimation = Anim(PauseMenu.SettingsMenuButtColl.gameObject);
+        PauseMenu.SettingMenuButtHighLighter = Tick(PauseMenu.SettingsMenuButtColl);
+        PauseMenu.InfoMenu = Off("InfoMenu", pm);
+        PauseMenu.InfoMenuButtColl = Button("Info", pm, -4, 3);
+        PauseMenu.InfoMenuButtAnimation = Anim(PauseMenu.InfoMenuButtColl.gameObject);
+        PauseMenu.InfoMenuButtHighLighter = Tick(PauseMenu.InfoMenuButtColl);
+        PauseMenu.FreeModeButtColl = Button("FreeMode", pm, -2, 3);
+        PauseMenu.FreeModeButt = PauseMenu.FreeModeButtColl.gameObject;
+        PauseMenu.FreeModeAnimation = Anim(PauseMenu.FreeModeButt);
+        PauseMenu.RestartTaskButtColl = Button("Restart", pm, 0, 3);
+        PauseMenu.RestartTaskButt = PauseMenu.RestartTaskButtColl.gameObject;
+        PauseMenu.RestartTaskButtAnimation = Anim(PauseMenu.RestartTaskButt);
+        PauseMenu.VehiclesMenu = Off("VehiclesMenu", pm);
+        PauseMenu.VehiclesMenuButtColl = Button("Vehicles", pm, 2, 3);
+        PauseMenu.VehiclesMenuButt = PauseMenu.VehiclesMenuButtColl.gameObject;
+        PauseMenu.VehiclesMenuButtAnimation = Anim(PauseMenu.VehiclesMenuButt);
+        PauseMenu.VehiclesMenuButtHighLighter = Tick(PauseMenu.VehiclesMenuButtColl);
+        PauseMenu.ModeMenu = Off("ModeMenu", pm);
+        PauseMenu.ModeMenuButtColl = Button("Modes", pm, 4, 3);
+        PauseMenu.ModeMenuButt = PauseMenu.ModeMenuButtColl.gameObject;
+        PauseMenu.ModeMenuButtAnimation = Anim(PauseMenu.ModeMenuButt);
+        PauseMenu.ModeMenuButtHighLighter = Tick(PauseMenu.ModeMenuButtColl);
+        PauseMenu.MainMenuButtColl = Button("MainMenu", pm, 6, 3);
+        PauseMenu.MainMenuButt = PauseMenu.MainMenuButtColl.gameObject;
+        PauseMenu.MainMenuButtAnimation = Anim(PauseMenu.MainMenuButt);
+        PauseMenu.ResetVehiclePosButt = Button("ResetVehicle", pm, -6, -4).gameObject;
+        PauseMenu.FreeMoneyColl = Button("FreeMoney", pm, 0, -4);
+        foreach (GameObject freeModeOnly in new[] { PauseMenu.VehiclesMenuButt, PauseMenu.ModeMenuButt, PauseMenu.MainMenuButt, PauseMenu.ResetVehiclePosButt })
+        {
+            freeModeOnly.SetActive(false);
+        }
+
+        GameObject settings = PauseMenu.SettingsMenu;
+        Settings = settings.AddComponent<SettingsMenu6>();
+        Sound(settings);
+        Settings.ButtonSoundClip = new AudioClip(0.2f);
+        Settings.PauseMenu = pm;
+        Settings.ControlsCam = ControlsCam;
+        Settings.AllColliders = new Collider[11];
+        for (int i = 0; i < 11; i++)
+        {
+            Settings.AllColliders[i] = Button("Setting" + i, settings, -7.5f + 1.5f * i, 0);
+            Tick(Settings.AllColliders[i]);
+        }
+    }
+
+    /// <summary>The level start, task start, task complete and level complete menus, and the screen fade.</summary>
+    protected void LevelMenus()
+    {
+        if (PauseMenu == null)
+        {
+            Menus();
+        }
+        GameObject start = Off("LevelStartMenu", UI);
+        Sound(start);
+        Button("Play", start, 0, -1).gameObject.AddComponent<Animation>().clip = new AnimationClip(0.3f);
+        LevelStart = start.AddComponent<LevelStartMenu6>();
+        LevelStart.ControlsCam = ControlsCam;
+        LevelStart.NoEnoughMoney = Off("NoMoney", start);
+        LevelStart.NoPayCloseColl = Button("NoMoneyClose", LevelStart.NoEnoughMoney, 0, -3);
+        LevelStart.FreeStartColl = Button("FreeStart", start, 2, -1);
+
+        GameObject taskStart = Off("TaskStartMenu", UI);
+        Sound(taskStart);
+        Obj("TaskInfo", taskStart);
+        Anim(Button("TaskStartClose", taskStart, 3, 2).gameObject, 0.3f);
+        TaskStart = taskStart.AddComponent<TaskStartMenu6>();
+        TaskStart.ControlsCam = ControlsCam;
+        TaskStart.PauseMenuTaskInfoHolder = Obj("TaskInfoHolder", PauseMenu.gameObject).transform;
+
+        TaskComp = Off("TaskCompMenu", UI).AddComponent<TaskCompMenu6>();
+        TaskComp.TaskMoneyEarnedText = Add<TMPro.TextMeshPro>("TaskMoney", TaskComp.gameObject);
+
+        GameObject levelComp = Off("LevelCompMenu", UI);
+        Sound(levelComp);
+        LevelComp = levelComp.AddComponent<LevelCompMenu6>();
+        LevelComp.ControlsCam = ControlsCam;
+        LevelComp.LevelMoneyEarnedText = Add<TMPro.TextMeshPro>("LevelMoney", levelComp);
+        LevelComp.TotalMoneyText = Add<TMPro.TextMeshPro>("TotalMoney", levelComp);
+        LevelComp.ContinueButtColl = Button("Continue", levelComp, 0, -2);
+        LevelComp.ContinueButtAnimation = Anim(LevelComp.ContinueButtColl.gameObject);
+        LevelComp.Free3000Coll = Button("Free3000", levelComp, 2, -2);
+
+        GameObject fade = Off("CamScreenFade", UI);
+        Fade = fade.AddComponent<CamScreenFade6>();
+        Fade.ThisRenderer = fade.AddComponent<Renderer>();
+    }
+
+    /// <summary>
+    /// The level's game manager: TaskOrganizer6 with its tasks, and the day and night controller
+    /// beside it, over an empty world.
+    /// </summary>
+    protected TaskOrganizer6 Organizer(params GameObject[] tasks)
+    {
+        if (LevelStart == null)
+        {
+            LevelMenus();
+        }
+        GameObject gm = Obj("GameManager");
+        DayNight(gm);
+        TaskOrganizer6 org = gm.AddComponent<TaskOrganizer6>();
+        org.LevelStartMenu = LevelStart.gameObject;
+        org.LevelStartMenuScript = LevelStart;
+        org.AllTasks = tasks;
+        org.SettingsMenuScript = Settings;
+        org.NormalObjects = new Transform[0];
+        org.NormalObjectsParents = new Transform[0];
+        org.EnabDisabObjects = new GameObject[0];
+        return org;
+    }
+
+    /// <summary>Day and night on the given object, with a sun, city lights and empty traffic, trees and clouds.</summary>
+    protected DayNightController6 DayNight(GameObject on)
+    {
+        DayNightController6 dn = on.AddComponent<DayNightController6>();
+        dn.sun = Add<Light>("Sun", null, 0, 100, 0);
+        dn.AllAICarRoutesObject = Obj("AICarRoutes").transform;
+        dn.AllCityLightsObject = Off("CityLights");
+        dn.AllTreesObject = Obj("Trees").transform;
+        dn.CloudsScript = Add<Clouds6>("Clouds");
+        dn.CloudsScript.MainCameraT = MainCam.transform;
+        return dn;
+    }
+
+    // ---- Vehicles: the scene's shared driving controls, minimap, fuel and options UI, and the vehicles ----
+
+    GameObject pedals;
+    protected Collider GasPedal, BrakePedal, GearLever, Horn;
+    protected GameObject[] Steering;
+    protected MiniMap6 MiniMap;
+    protected GameObject FuelSymbol;
+    protected GameObject[] FuelBars;
+    protected BuyFuelMenuCar6 FuelMenuCar;
+    protected BuyFuelPumpButt6 PumpButton;
+    protected BuyFuelMenuPump6 FuelMenuPump;
+    protected GameObject OptionsButton, OptionsMenu, InteriorCamButtons;
+    protected Collider HeadLightsButton, BeaconButton, SwitchCamButton, LookLeftButton, LookRightButton;
+
+    void DrivingControls()
+    {
+        pedals = Off("Pedals", UI);
+        GasPedal = Button("Gas", pedals, 7.5f, -3.5f);
+        BrakePedal = Button("Brake", pedals, 5.5f, -3.5f);
+        GearLever = Button("GearLever", pedals, 3.5f, -3.5f);
+        Horn = Button("Horn", pedals, 7.5f, -1);
+        Sound(Horn.gameObject);
+        Obj("GearFwd", pedals, 3.5f, -3.5f, 5);
+        Obj("GearRev", pedals, 3.5f, -4.5f, 5);
+
+        Steering = new[] { Off("SteerWheel", UI), Off("SteerButtons", UI), Off("Tilt", UI), Off("Slider", UI) };
+        SteerWheel6 wheel = Steering[0].AddComponent<SteerWheel6>();
+        wheel.ControlsCam = ControlsCam;
+        wheel.VariableHolderScript = Holder;
+        wheel.SteerWheelColl = Button("Wheel", Steering[0], -6, -3);
+        wheel.SteerWheel = wheel.SteerWheelColl.transform;
+        wheel.SteerWheel.localScale = new Vector3(2, 2, 1);
+        SteerButtons6 buttons = Steering[1].AddComponent<SteerButtons6>();
+        buttons.ControlsCam = ControlsCam;
+        buttons.VariableHolderScript = Holder;
+        buttons.LeftButtonColl = Button("Left", Steering[1], -7.5f, -3.5f);
+        buttons.LeftButton = buttons.LeftButtonColl.transform;
+        buttons.RightButtonColl = Button("Right", Steering[1], -5.5f, -3.5f);
+        buttons.RightButton = buttons.RightButtonColl.transform;
+        Steering[2].AddComponent<TiltControl6>();
+        TwoWayJoystick6 slider = Steering[3].AddComponent<TwoWayJoystick6>();
+        slider.ControlsCam = ControlsCam;
+        slider.VariableHolderScript = Holder;
+        slider.Bar = Obj("SliderBar", Steering[3], -6, -3.5f, 5).transform;
+        slider.Bar.localScale = new Vector3(4, 1, 1);
+        slider.BarRenderer = slider.Bar.gameObject.AddComponent<Renderer>();
+        slider.ThumbColl = Button("SliderThumb", slider.Bar.gameObject, 0, 0);
+        slider.Thumb = slider.ThumbColl.transform;
+        slider.Thumb.localPosition = Vector3.zero;
+        slider.Thumb.localScale = new Vector3(0.25f, 1, 1);
+
+        GameObject map = Off("MiniMap", UI);
+        MiniMap = map.AddComponent<MiniMap6>();
+        MiniMap.ControlsCam = ControlsCam;
+        MiniMap.MiniCam = Add<Camera>("MiniMapCamera", map, 0, 100, 0);
+        MiniMap.InCarItemsObj = Obj("InCarItems").transform;
+        GameObject icons = Obj("Icons", MiniMap.InCarItemsObj.gameObject);
+        MiniMap.TargetIconsObj = Obj("Targets").transform;
+        for (int i = 0; i < 2; i++)
+        {
+            Obj("Arrow", Obj("Icon" + i, icons));
+            Target("Target" + i, 10 * i, 100).parent = MiniMap.TargetIconsObj;
+        }
+
+        FuelSymbol = Off("FuelSymbol", UI);
+        FuelBars = new GameObject[5];
+        for (int i = 0; i < 5; i++)
+        {
+            FuelBars[i] = Obj("FuelBar" + i, FuelSymbol);
+        }
+        FuelBars[0].AddComponent<Animator>();
+        GameObject carMenu = Off("BuyFuelMenuCar", UI);
+        FuelMenuCar = carMenu.AddComponent<BuyFuelMenuCar6>();
+        FuelMenuCar.ControlsCam = ControlsCam;
+        FuelMenuCar.RefillCostTxt = Add<TMPro.TextMeshPro>("Cost", carMenu);
+        FuelMenuCar.BuyButtonColl = Button("Buy", carMenu, -1.5f, -1);
+        FuelMenuCar.BuyButtAnimation = Anim(FuelMenuCar.BuyButtonColl.gameObject, 0.2f);
+        FuelMenuCar.FreeFull = Button("Free", carMenu, 1.5f, -1);
+        GameObject pumpMenu = Off("BuyFuelMenuPump", UI);
+        FuelMenuPump = pumpMenu.AddComponent<BuyFuelMenuPump6>();
+        FuelMenuPump.ControlsCam = ControlsCam;
+        FuelMenuPump.RefillCostTxt = Add<TMPro.TextMeshPro>("Cost", pumpMenu);
+        FuelMenuPump.BuyButtonColl = Button("Buy", pumpMenu, -1.5f, -1);
+        FuelMenuPump.BuyButtAnimation = Anim(FuelMenuPump.BuyButtonColl.gameObject, 0.2f);
+        FuelMenuPump.CloseButtonColl = Button("Close", pumpMenu, 1.5f, -1);
+        FuelMenuPump.CloseButtAnimation = Anim(FuelMenuPump.CloseButtonColl.gameObject, 0.2f);
+        FuelMenuPump.FreeFullColl = Button("Free", pumpMenu, 0, -2.5f);
+        GameObject pump = Off("BuyFuelPumpButt", UI);
+        PumpButton = pump.AddComponent<BuyFuelPumpButt6>();
+        PumpButton.ControlsCam = ControlsCam;
+        PumpButton.BuyFuelMenuPump = pumpMenu;
+        PumpButton.BuyFuelMenuPumpScript = FuelMenuPump;
+        PumpButton.ThisButtColl = Button("Pump", pump, 0, -2);
+        PumpButton.ThisButtAnimation = Anim(PumpButton.ThisButtColl.gameObject, 0.2f);
+
+        OptionsButton = Button("OptionsButton", UI, -8, 4.4f).gameObject;
+        OptionsButton.SetActive(false);
+        Sound(OptionsButton);
+        OptionsMenu = Off("OptionsMenu", UI);
+        HeadLightsButton = Button("HeadLights", OptionsMenu, -6.5f, 4.4f);
+        BeaconButton = Button("Beacon", OptionsMenu, -5.5f, 4.4f);
+        SwitchCamButton = Button("SwitchCam", OptionsMenu, -4.5f, 4.4f);
+        InteriorCamButtons = Off("InteriorCamButtons", UI);
+        LookLeftButton = Button("LookLeft", InteriorCamButtons, -8, 1);
+        LookRightButton = Button("LookRight", InteriorCamButtons, -6, 1);
+    }
+
+    /// <summary>A minimap target: an object the minimap can point at, 50 units into the world.</summary>
+    protected Transform Target(string name, float x = 0, float z = 0)
+    {
+        if (pedals == null)
+        {
+            DrivingControls();
+        }
+        MiniMapTarget6 target = Add<MiniMapTarget6>(name, null, x, 0, 50 + z);
+        target.MiniMapScript = MiniMap;
+        return target.transform;
+    }
+
+    /// <summary>
+    /// A player vehicle 50 units into the world, joined to the scene's controls as a level holds
+    /// it: children 0 body, 1 wheels (the wheel colliders, the first two steering with tags "30"
+    /// and "1"), 2 lights (head, brake, reverse, beacon), 3 cabin, 4 fake cabin.
+    /// </summary>
+    protected PlayerCar6 Vehicle(string name = "Truck", float x = 0)
+    {
+        if (pedals == null)
+        {
+            DrivingControls();
+        }
+        GameObject v = Obj(name, null, x, 0, 50);
+        Obj("Body", v);
+        GameObject wheels = Obj("Wheels", v);
+        GameObject lights = Obj("Lights", v);
+        foreach (string light in new[] { "HeadLights", "BrakeLights", "RevLights", "Beacon" })
+        {
+            Off(light, lights);
+        }
+        GameObject cabin = Off("Cabin", v);
+        InCarCamera6 inCar = cabin.AddComponent<InCarCamera6>();
+        inCar.MoveLeftButtColl = LookLeftButton;
+        inCar.MoveRightButtColl = LookRightButton;
+        Obj("InCarCam", cabin);
+        Obj("SteeringLights", Obj("CabinSteerWheel", cabin));
+        Obj("SpeedNeedle", cabin);
+        Obj("RevNeedle", cabin);
+        Obj("Dashboard", cabin);
+        Obj("FakeCabin", v);
+
+        PlayerCar6 car = v.AddComponent<PlayerCar6>();
+        car.ThisTransform = v.transform;
+        car.ThisRigidBody = v.AddComponent<Rigidbody>();
+        car.ColliderWheels = new WheelCollider[4];
+        for (int i = 0; i < 4; i++)
+        {
+            car.ColliderWheels[i] = Obj("Wheel" + i, wheels, i % 2 == 0 ? -1 : 1, 0, i < 2 ? 2 : -2).AddComponent<WheelCollider>();
+        }
+        car.ColliderWheels[0].tag = "30";
+        car.ColliderWheels[1].tag = "1";
+        car.WheelsForSteer = new[] { car.ColliderWheels[0], car.ColliderWheels[1] };
+        car.MainCamScript = MainCam;
+        car.ControlsCam = ControlsCam;
+        car.VariableHolderScript = Holder;
+        car.Smoke = v.AddComponent<ParticleSystem>();
+        car.VeichleSound = Sound(v);
+        car.CollisionSound = Sound(v);
+        car.RevAlarm = Sound(v);
+        car.CarVolumeWithPedal = Sound(v);
+        car.FwdSound = new AudioClip(2);
+        car.EngineStartSound = new AudioClip(1);
+        car.PedalsObject = pedals;
+        car.SteerControls = Steering;
+        car.GasPedalT = GasPedal.transform;
+        car.GasPedalColl = GasPedal;
+        car.BrakePedalT = BrakePedal.transform;
+        car.BrakePedalColl = BrakePedal;
+        car.GearLeverT = GearLever.transform;
+        car.GearLeverColl = GearLever;
+        car.GearLeverFwdPosObj = pedals.transform.GetChild(4);
+        car.GearLeverRevPosObj = pedals.transform.GetChild(5);
+        car.OptionsMenuButt = OptionsButton;
+        car.FuelConsumptionSymbol = FuelSymbol;
+        car.BuyFuelMenuPumpButt = PumpButton.gameObject;
+        car.BuyFuelMenuPumpButtScript = PumpButton;
+        car.MiniMap = MiniMap.gameObject;
+        car.MiniMapScript = MiniMap;
+        car.CameraDistance = 8;
+
+        PlayerCarOptions6 options = v.AddComponent<PlayerCarOptions6>();
+        car.OptionMenuScript = options;
+        options.MainCam = MainCam.gameObject;
+        options.ControlsCam = ControlsCam;
+        options.OptionsMenu = OptionsMenu;
+        options.OptionsMenuButt = OptionsButton;
+        options.OptionsMenuButtColl = OptionsButton.GetComponent<Collider>();
+        options.HeadLightsButtColl = HeadLightsButton;
+        options.BeconLightButtColl = BeaconButton;
+        options.SwitchCamButtColl = SwitchCamButton;
+        options.InteriorCamButtons = InteriorCamButtons;
+
+        PlayerCarFuel6 fuel = v.AddComponent<PlayerCarFuel6>();
+        fuel.ControlsCam = ControlsCam;
+        fuel.PlayerCarScript = car;
+        fuel.PlayerCarFuelScript = fuel;
+        fuel.FuelConsumptionSymbol = FuelSymbol;
+        fuel.FuelConsumptionBars = FuelBars;
+        fuel.BuyFuelMenuCar = FuelMenuCar.gameObject;
+        fuel.BuyFuelMenuCarScript = FuelMenuCar;
+        return car;
+    }
 }
