@@ -567,4 +567,31 @@ public abstract class Stage : IDisposable
         fuel.BuyFuelMenuCarScript = FuelMenuCar;
         return car;
     }
+
+    // ---- World ----
+
+    /// <summary>
+    /// A traffic route: child 0 the waypoints, child 1 one car at carAt whose children are 0 wheels,
+    /// 1 brake lights, 2 its trigger (AICarTrigger6), 3 headlights. The horn sits on the scene root.
+    /// </summary>
+    protected AICarRoute6 Route(GameObject parent, Vector3 carAt, params Vector3[] waypoints)
+    {
+        GameObject route = Obj("Route", parent);
+        GameObject points = Obj("WayPoints", route);
+        foreach (Vector3 p in waypoints)
+        {
+            Obj("Point", points, p.x, p.y, p.z);
+        }
+        GameObject car = Obj("AICar", Obj("Cars", route), carAt.x, carAt.y, carAt.z);
+        car.AddComponent<Rigidbody>();
+        Obj("Wheel", Obj("Wheels", car));
+        Off("BrakeLights", car);
+        Add<AICarTrigger6>("Trigger", car);
+        Off("HeadLights", car);
+        if (Root.GetComponent<AudioSource>() == null)
+        {
+            Sound(Root);
+        }
+        return route.AddComponent<AICarRoute6>();
+    }
 }
