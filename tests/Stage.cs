@@ -567,4 +567,28 @@ public abstract class Stage : IDisposable
         fuel.BuyFuelMenuCarScript = FuelMenuCar;
         return car;
     }
+
+    // ---- Free mode: a crane on a dual-machine ("SDM") vehicle ----
+
+    /// <summary>
+    /// A single-control crane as the vehicle's child 5, as a free-mode SDM vehicle holds it: one
+    /// bar ("HoriBL", under its controls object) turning the crane base about y up to 90 degrees.
+    /// </summary>
+    protected CraneSingle6 SingleCrane(PlayerCar6 vehicle)
+    {
+        GameObject crane = Obj("Crane", vehicle.gameObject);
+        CraneSingle6 single = crane.AddComponent<CraneSingle6>();
+        single.VariableHolderScript = Holder;
+        single.ControlsCam = ControlsCam;
+        single.MainCamScript = MainCam;
+        single.NowPlay = Sound(crane);
+        single.CraneControlsObject = Off("CraneControls", UI);
+        single.Bar = Bar("HoriBL");
+        single.Bar.parent = single.CraneControlsObject.transform;
+        single.CranePart = Obj("CraneBase", crane).transform;
+        single.CranePartAxis = 1;
+        single.ItsMaxLimit = 90;
+        single.CameraTargetCrane = single.CranePart;
+        return single;
+    }
 }
