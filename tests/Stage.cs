@@ -567,4 +567,134 @@ public abstract class Stage : IDisposable
         fuel.BuyFuelMenuCarScript = FuelMenuCar;
         return car;
     }
+
+    // ---- Cranes: cranes with their control bars, the hook, and the loads with their placement points ----
+
+    protected Transform LiftObjects, PlacementPoints;
+
+    /// <summary>
+    /// A single-bar crane 50 units into the world whose bar works its child "Part" (4 up, also the
+    /// camera target); the bar sits in the crane's controls, which stay off until it starts.
+    /// </summary>
+    protected CraneSingle6 SingleCrane(string bar, int rotMovRop)
+    {
+        GameObject crane = Obj("SingleCrane", null, 0, 0, 50);
+        CraneSingle6 single = crane.AddComponent<CraneSingle6>();
+        single.VariableHolderScript = Holder;
+        single.ControlsCam = ControlsCam;
+        single.MainCamScript = MainCam;
+        single.NowPlay = Sound(crane);
+        single.CraneControlsObject = Off("SingleCraneControls");
+        single.Bar = Bar(bar);
+        single.Bar.parent = single.CraneControlsObject.transform;
+        single.CranePart = Obj("Part", crane, 0, 4).transform;
+        single.CameraTargetCrane = single.CranePart;
+        single.RotMovRop = rotMovRop;
+        return single;
+    }
+
+    /// <summary>
+    /// A crane 50 units into the world with one part per bar (child "Part" + i, with its sound), each
+    /// turning about y with limits 0..0 until the test sets the arrays, and a camera target 4 up. A
+    /// truck crane has its supports as child 0 (arms at x -0.5 and 0.5, each with its leg), a base
+    /// holding the arm holder, and two arm bars in the holder at z 0 that slide within 0..2.
+    /// </summary>
+    protected CraneMulti6 MultiCrane(bool truck, params string[] bars)
+    {
+        GameObject crane = Obj(truck ? "TruckCrane" : "Crane", null, 0, 0, 50);
+        CraneMulti6 multi = crane.AddComponent<CraneMulti6>();
+        if (truck)
+        {
+            GameObject support = Obj("Support", crane);
+            support.AddComponent<CraneSupport6>();
+            Obj("LeftLeg", Obj("LeftArms", support, -0.5f));
+            Obj("RightLeg", Obj("RightArms", support, 0.5f));
+            multi.IsThisCraneTruck = true;
+            multi.CraneBase = Obj("Base", crane).transform;
+            multi.CraneArmHolder = Obj("ArmHolder", multi.CraneBase.gameObject, 0, 1).transform;
+            multi.ArmBars = new[] { Obj("ArmBar0", multi.CraneArmHolder.gameObject).transform, Obj("ArmBar1", multi.CraneArmHolder.gameObject).transform };
+            multi.ArmBarsMin = new[] { 0f, 0f };
+            multi.ArmBarsMax = new[] { 2f, 2f };
+        }
+        multi.VariableHolderScript = Holder;
+        multi.ControlsCam = ControlsCam;
+        multi.MainCamScript = MainCam;
+        multi.NowPlay = Sound(crane);
+        multi.CraneControlsObject = Off("CraneControls");
+        multi.CameraTargetCrane = Obj("CameraTarget", crane, 0, 4).transform;
+        int n = bars.Length;
+        multi.Bars = new Transform[n];
+        multi.CraneParts = new Transform[n];
+        multi.CranePartsSound = new AudioSource[n];
+        multi.CranePartAxis = new int[n];
+        for (int i = 0; i < n; i++)
+        {
+            multi.Bars[i] = Bar(bars[i]);
+            multi.Bars[i].parent = multi.CraneControlsObject.transform;
+            multi.CraneParts[i] = Obj("Part" + i, crane).transform;
+            multi.CranePartsSound[i] = Sound(multi.CraneParts[i].gameObject);
+            multi.CranePartAxis[i] = 1;
+        }
+        multi.RotMovRop = new int[n];
+        multi.ItsMinLimit = new float[n];
+        multi.ItsMaxLimit = new float[n];
+        multi.ChangeBarAxis = new bool[n];
+        return multi;
+    }
+
+    /// <summary>The crane's hook, 1 below the given part and off, with its attach button and message on the controls screen.</summary>
+    protected CraneHookBottom6 CraneHook(Transform under)
+    {
+        CraneHookBottom6 hook = Add<CraneHookBottom6>("HookBottom", under.gameObject, 0, -1);
+        hook.ControlsCam = ControlsCam;
+        hook.AttachMsgButtColl = Button("Attach", UI, -1, 1.5f);
+        hook.AttachMsgButt = hook.AttachMsgButtColl.gameObject;
+        hook.AttachMsgButt.SetActive(false);
+        hook.AttachMsg = Off("Attached", UI);
+        hook.gameObject.SetActive(false);
+        return hook;
+    }
+
+    /// <summary>
+    /// n loads in LiftObjects, 60 units into the world and 5 apart: child 0 the guide mark (tagged
+    /// "LiftObject", off), 1 the fake rope (off), 2 the body; and their placement points (off) in
+    /// PlacementPoints, 20 units further, each with its detach button and message. Returns the
+    /// loads, which leave LiftObjects when placed.
+    /// </summary>
+    protected Transform[] Loads(int n)
+    {
+        Transform[] loads = new Transform[n];
+        LiftObjects = Obj("LiftObjects").transform;
+        PlacementPoints = Obj("PlacementPoints").transform;
+        for (int i = 0; i < n; i++)
+        {
+            GameObject load = Obj("Load" + i, LiftObjects.gameObject, 5 * i, 0.5f, 60);
+            loads[i] = load.transform;
+            Collider mark = Add<Collider>("GuideMark", load);
+            mark.tag = "LiftObject";
+            mark.gameObject.SetActive(false);
+            Off("FakeRope", load);
+            Add<Collider>("Body", load);
+            GameObject point = Obj("Point" + i, PlacementPoints.gameObject, 5 * i, 0.5f, 80);
+            point.SetActive(false);
+            PlaceLiftObject6 place = point.AddComponent<PlaceLiftObject6>();
+            place.ControlsCam = ControlsCam;
+            place.ThisTransform = point.transform;
+            place.DetachMsgButtColl = Button("Detach" + i, UI, 1, 1.5f);
+            place.DetachMsgButt = place.DetachMsgButtColl.gameObject;
+            place.DetachMsgButt.SetActive(false);
+            place.DetachMsg = Off("Detached" + i, UI);
+        }
+        return loads;
+    }
+
+    /// <summary>The hook meets the load and its attach button is tapped; the load meets point i and its detach button is tapped.</summary>
+    protected void Carry(CraneHookBottom6 hook, Transform load, int i)
+    {
+        hook.SendMessage("OnTriggerEnter", load.GetChild(0).GetComponent<Collider>());
+        Tap(hook.AttachMsgButtColl);
+        PlaceLiftObject6 point = PlacementPoints.GetChild(i).GetComponent<PlaceLiftObject6>();
+        point.SendMessage("OnTriggerEnter", load.GetChild(2).GetComponent<Collider>());
+        Tap(point.DetachMsgButtColl);
+    }
 }
