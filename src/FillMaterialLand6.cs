@@ -255,6 +255,7 @@ public class FillMaterialLand6 : MonoBehaviour
         if (SingleCraneScript)
         {
             SingleCraneScript.StopTheCrane();
+            PlayerCarScript.StartTheVehicle(true);
         }
         else if (MultipleCraneScript)
         {

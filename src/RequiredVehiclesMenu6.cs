@@ -94,27 +94,24 @@ void OnEnable()
 {
 		AudioSound.Play();
 		AudioSound.clip = ButtonSoundClip;
+		for (int i = 0; i < VehiclesPhotosLength; i++)
+		{
+		// Vehicles bought elsewhere since the last open are hidden here and counted once.
+		if (OwnedVehicles[i] == 0)
+		{
+			if (TaskOrgScript.DataToFromDisk.VehiclesIdentitySeq[VehiclesIdentity[i]] == 1)
+			{
+			VehiclesPhotos[i].SetActive(false);
+			TotalDisabVehiclesPhotos++;
+			OwnedVehicles[i] = 1;
+			}
+		}
+		}
 		// If every vehicle is already owned, the level loads without the menu being shown.
 		if (TotalDisabVehiclesPhotos >= VehiclesPhotosLength)
 		{
 			ConnLevelMenuScript.LoadNewLevel();
 			gameObject.SetActive(false);
-		}
-		else
-		{
-			for (int i = 0; i < VehiclesPhotosLength; i++)
-			{
-			// Vehicles bought elsewhere since the last open are hidden here and counted once.
-			if (OwnedVehicles[i] == 0)
-			{
-				if (TaskOrgScript.DataToFromDisk.VehiclesIdentitySeq[VehiclesIdentity[i]] == 1)
-				{
-				VehiclesPhotos[i].SetActive(false);
-				TotalDisabVehiclesPhotos++;
-				OwnedVehicles[i] = 1;
-				}
-			}
-			}
 		}
 }
 

@@ -282,7 +282,7 @@ namespace UnityEngine
 
         static bool Due(double at)
         {
-            return time >= at - 1e-6;
+            return time >= at - 1e-4;
         }
 
         internal static void Frame()

@@ -267,10 +267,10 @@ public class LevelMenusTests : Stage
         Tap(Part(Req(levels, "Level33"), "Close"));
         Assert.False(Req(levels, "Level33").activeSelf);
 
-        Garage.DataToFromDisk.VehiclesIdentitySeq[2] = 1; // bought in the garage
-        Tap(Part(levels.gameObject, "Level32/Play"));
+        Garage.DataToFromDisk.VehiclesIdentitySeq[2] = 1; // bought in the garage since
+        Tap(Part(levels.gameObject, "Level33/Play"));
         Seconds(0.3f);
         Assert.Empty(Host.Exceptions);
-        Assert.Equal("Level32", SceneManager.GetActiveScene().name);
+        Assert.Equal("Level33", SceneManager.GetActiveScene().name);
     }
 }

@@ -132,25 +132,11 @@ public class TaskKindsTests : Stage
         Assert.True(task.ConnVehicleRB.velocity == new Vector3(-1, 0, 0));
     }
 
-    CraneSingle6 Crane()
-    {
-        GameObject go = Obj("Crane", null, 0, 0, 60);
-        CraneSingle6 crane = go.AddComponent<CraneSingle6>();
-        crane.VariableHolderScript = Holder;
-        crane.ControlsCam = ControlsCam;
-        crane.MainCamScript = MainCam;
-        crane.NowPlay = Sound(go);
-        crane.Bar = Bar("VertBR");
-        crane.CranePart = crane.CameraTargetCrane = Obj("Arm", go).transform;
-        crane.CraneControlsObject = Off("CraneControls");
-        return crane;
-    }
-
     FillMaterialLand6 Land()
     {
         FillMaterialLand6 land = NewTask<FillMaterialLand6>();
         land.PlayerCarScript = Vehicle();
-        land.SingleCraneScript = Crane();
+        land.SingleCraneScript = SingleCrane("VertBR", 0);
         land.MiniMapTargetIcon = land.CameraTargetT = Target("Pit");
         land.SwitchMachButtColl = Button("Switch", Off("SwitchButton", UI), -3, 2);
         land.SwitchMachButt = land.SwitchMachButtColl.transform.parent.gameObject;
