@@ -165,22 +165,10 @@ public class CraneTests : Stage
         Sdk();
         LevelMenus();
         T made = Off("Task").AddComponent<T>();
+        Link(made, Organizer(made.gameObject), Off("NextTaskPoint"));
         dynamic task = made;
         task.TaskMoneyValue = 3000;
         task.LastTask = last;
-        task.TaskStartMenu = TaskStart.gameObject;
-        task.ThisTaskPoint = Obj("ThisTaskPoint");
-        task.NextTaskPoint = Off("NextTaskPoint");
-        task.SettingsMenuScript = Settings;
-        task.LevelCompMenu = LevelComp.gameObject;
-        task.LevelCompMenuScript = LevelComp;
-        task.TaskCompMenu = TaskComp.gameObject;
-        task.TaskCompMenuScript = TaskComp;
-        task.ControlsCam = ControlsCam;
-        task.PauseButtScript = PauseButton;
-        task.CamScreenFade = Fade.gameObject;
-        task.XtraObjsToEnable = new GameObject[0];
-        task.XtraObjsToDisable = new GameObject[0];
         task.SingleCraneScript = crane.GetComponent<CraneSingle6>();
         task.MultipleCraneScript = crane.GetComponent<CraneMulti6>();
         task.CraneHookBottom = hook?.gameObject;
@@ -189,16 +177,7 @@ public class CraneTests : Stage
             task.PlacementPointHolder = PlacementPoints;
             task.LiftObjectsHolder = LiftObjects;
         }
-        task.ObjectsSaveLoad = Organizer(made.gameObject);
         return made;
-    }
-
-    void Play()
-    {
-        Load();
-        Host.Step();
-        Tap(LevelStart.transform.GetChild(0));
-        Host.Step();
     }
 
     [Fact]
@@ -208,7 +187,7 @@ public class CraneTests : Stage
         CraneHookBottom6 hook = CraneHook(crane.CranePart);
         Transform[] loads = Loads(2);
         Task<CraneTask6>(crane.gameObject, hook, false);
-        Play();
+        PlayLevel();
         Transform load = loads[0], point = PlacementPoints.GetChild(0);
         Assert.True(hook.gameObject.activeSelf && crane.CraneControlsObject.activeSelf);
         Assert.True(point.gameObject.activeSelf && load.GetChild(0).gameObject.activeSelf);
@@ -268,7 +247,7 @@ public class CraneTests : Stage
         OpenCloseRampsTrigger6 ramps = Off("RampsTrigger").AddComponent<OpenCloseRampsTrigger6>();
         ramps.ConnectedCraneTaskScript = task;
         task.OpenCloseRampsTrigger = ramps.gameObject;
-        Play();
+        PlayLevel();
         Assert.True(ramps.gameObject.activeSelf && crane.CraneControlsObject.activeSelf);
 
         ramps.SendMessage("OnTriggerEnter", Add<Collider>("Truck"));
@@ -296,7 +275,7 @@ public class CraneTests : Stage
         task.SwitchMachButt = task.SwitchMachButtColl.gameObject;
         task.MiniMapTargetIcon = Target("Yard");
         task.PlayerCarScript = car;
-        Play();
+        PlayLevel();
         Collider switchButt = task.SwitchMachButtColl;
         Assert.False(car.StopOperating);
 

@@ -13,85 +13,19 @@ public class FreeModeTests : Stage
 {
     // The vehicles menu's photos: the price in the first five digits, then the vehicle's name.
     static readonly string[] Photos = { "00000Truck", "15000CraneSDM", "90000LiftMDM" };
-    readonly PlayerCar6[] Cars = new PlayerCar6[3];
-    TaskOrganizerFMode6 Org;
-    DualMachTaskFMode6 Dual;
     CraneSingle6 Crane;
-    Transform Home;
 
     static string DataFile
     {
         get { return Application.persistentDataPath + "/VehiclesDetails.dat"; }
     }
 
-    void Garage()
+    void MakeFreeMode()
     {
         Scenes("FreeMode");
         Sdk();
-        Menus();
-        GameObject gm = Obj("GameManager");
-        DayNight(gm);
-        Org = gm.AddComponent<TaskOrganizerFMode6>();
-        Org.PauseMenu = PauseMenu.gameObject;
-        Org.MoneyScript = PauseMenu;
-        Org.SettingsMenuScript = Settings;
-        Org.ControlsCam = ControlsCam;
-        Org.ConfirmMenu = Off("ConfirmMenu", UI);
-        Org.ConfirmMenuBuyButtAnim = Anim((Org.ConfirmMenuBuyButtColl = Button("Buy", Org.ConfirmMenu, -1.5f, 1.5f)).gameObject);
-        Org.ConfirmMenuCloseButtAnim = Anim((Org.ConfirmMenuCloseButtColl = Button("Close", Org.ConfirmMenu, 1.5f, 1.5f)).gameObject);
-        Org.RejectMenu = Off("RejectMenu", UI);
-        Org.RejectMenuCloseButtAnim = Anim((Org.RejectMenuCloseButtColl = Button("Close", Org.RejectMenu, 0, 1.5f)).gameObject);
-        Org.ResetVehiclePosButtColl = PauseMenu.ResetVehiclePosButt.GetComponent<Collider>();
-        Org.ResetVehiclePosButtAnimation = Anim(PauseMenu.ResetVehiclePosButt);
-        GameObject menu = Org.VehiclesMenu = PauseMenu.VehiclesMenu;
-        Sound(menu);
-        menu.AddComponent<VehiclesMenu6>().ControlsCam = ControlsCam;
-        GameObject[] photos = new GameObject[3];
-        for (int i = 0; i < 3; i++)
-        {
-            photos[i] = Button(Photos[i], menu, 4 * i - 4, 0).gameObject;
-            Add<Collider>("Buy", photos[i], 0, -1.5f).gameObject.SetActive(i > 0);
-            Add<Collider>("Drive", photos[i], 0, -1.5f).gameObject.SetActive(false);
-            Obj("Active", photos[i]).SetActive(i == 0);
-            Obj("Price", photos[i]).SetActive(i > 0);
-            Cars[i] = Vehicle(Photos[i].Substring(5), 4 * i);
-        }
-        Org.BuyButtons = Array.ConvertAll(photos, p => p.transform.GetChild(0).gameObject);
-        Org.DriveButtons = Array.ConvertAll(photos, p => p.transform.GetChild(1).gameObject);
-        Org.ActiveVehicleButtons = Array.ConvertAll(photos, p => p.transform.GetChild(2).gameObject);
-        Org.VehiclesPriceDisplayText = Array.ConvertAll(photos, p => p.transform.GetChild(3).gameObject);
-        Org.BuyButtonsColl = Array.ConvertAll(Org.BuyButtons, b => b.GetComponent<Collider>());
-        Org.DriveButtonsColl = Array.ConvertAll(Org.DriveButtons, b => b.GetComponent<Collider>());
-        Org.AllVehiclesGO = Array.ConvertAll(Cars, c => c.gameObject);
-        Org.AllVehiclesT = Array.ConvertAll(Cars, c => c.transform);
-        Org.AllVehiclesStartPos = Array.ConvertAll(Cars, c => c.transform.position);
-        Org.VehicleOptionsScript = Array.ConvertAll(Cars, c => c.GetComponent<PlayerCarOptions6>());
-        Org.AllFakeVehiclesGO = Array.ConvertAll(Cars, c => Off("Fake" + c.name));
-        Crane = SingleCrane(Cars[1]);
-        Array.ForEach(Org.AllVehiclesGO, v => v.SetActive(false));
-
-        Home = Target("HomeBase", 0, 200);
-        Home.gameObject.SetActive(false);
-        CarTaskFMode6 carTask = Off("CarTask").AddComponent<CarTaskFMode6>();
-        Org.CarTask = carTask.gameObject;
-        Org.CarTaskScript = carTask;
-        carTask.SettingsMenuScript = Settings;
-        carTask.PauseButtScript = PauseButton;
-        carTask.ControlsCam = ControlsCam;
-        carTask.HomeBaseTargetPoint = Home;
-        carTask.SaveLoadItems = Org;
-        Dual = Off("DualMachTask").AddComponent<DualMachTaskFMode6>();
-        Org.DualMachTask = Dual.gameObject;
-        Org.DualMachTaskScript = Dual;
-        Dual.SettingsMenuScript = Settings;
-        Dual.PauseButtScript = PauseButton;
-        Dual.ControlsCam = ControlsCam;
-        Dual.HomeBaseTargetPoint = Home;
-        Dual.SaveLoadItems = Org;
-        Dual.SwitchMachButtColl = Button("SwitchMachine", UI, -3, -2);
-        Dual.SwitchMachButt = Dual.SwitchMachButtColl.gameObject;
-        Dual.SwitchMachButt.SetActive(false);
-        Dual.CraneActive = new bool[3];
+        MakeGarage(Photos);
+        Crane = Cars[1].transform.GetChild(5).GetComponent<CraneSingle6>();
     }
 
     void Launch()
@@ -136,7 +70,7 @@ public class FreeModeTests : Stage
     /// <summary>The scene, and the file the game writes for its first n vehicles, vehicle 0 owned and driven.</summary>
     Owned GarageFile(int n)
     {
-        Garage();
+        MakeFreeMode();
         Owned o = new Owned();
         foreach (FieldInfo f in typeof(Owned).GetFields())
         {
@@ -159,27 +93,27 @@ public class FreeModeTests : Stage
     [Fact]
     public void FirstRunDrivesVehicleZeroThenABoughtCraneMachineAndResetPutsItAtItsStart()
     {
-        Garage();
+        MakeFreeMode();
         Launch();
-        Assert.True(Cars[0].gameObject.activeSelf && Org.CarTask.activeSelf);
+        Assert.True(Cars[0].gameObject.activeSelf && Garage.CarTask.activeSelf);
         Owned file = Saved();
         Assert.Equal(new[] { 1, 0, 0 }, file.VehiclesIdentitySeq);
         Assert.Equal(new[] { 0, 15000, 90000 }, file.VehiclePrices);
         Assert.Equal(new[] { 0, 1, 2 }, file.CarOrDualMach);
 
         OpenVehicles();
-        Tap(Org.BuyButtonsColl[1]);
-        Assert.True(Org.ConfirmMenu.activeSelf);
-        Tap(Org.ConfirmMenuBuyButtColl);
+        Tap(Garage.BuyButtonsColl[1]);
+        Assert.True(Garage.ConfirmMenu.activeSelf);
+        Tap(Garage.ConfirmMenuBuyButtColl);
         Assert.Equal(35000, PlayerPrefs.GetInt("Money"));
-        Assert.True(Org.DriveButtons[1].activeSelf && Org.AllFakeVehiclesGO[1].activeSelf);
-        Assert.False(Org.BuyButtons[1].activeSelf || Org.ConfirmMenu.activeSelf);
+        Assert.True(Garage.DriveButtons[1].activeSelf && Garage.AllFakeVehiclesGO[1].activeSelf);
+        Assert.False(Garage.BuyButtons[1].activeSelf || Garage.ConfirmMenu.activeSelf);
 
         Cars[0].transform.position = new Vector3(6, 0, 70);
         Cars[0].transform.eulerAngles = new Vector3(0, 90, 0);
-        Tap(Org.DriveButtonsColl[1]);
-        Assert.False(Cars[0].gameObject.activeSelf || Org.CarTask.activeSelf || PauseMenu.gameObject.activeSelf);
-        Assert.True(Org.AllFakeVehiclesGO[0].activeSelf && Org.DriveButtons[0].activeSelf);
+        Tap(Garage.DriveButtonsColl[1]);
+        Assert.False(Cars[0].gameObject.activeSelf || Garage.CarTask.activeSelf || PauseMenu.gameObject.activeSelf);
+        Assert.True(Garage.AllFakeVehiclesGO[0].activeSelf && Garage.DriveButtons[0].activeSelf);
         Assert.True(Cars[1].gameObject.activeSelf && Dual.gameObject.activeSelf);
         Assert.Same(Crane, Dual.SingleCraneScript);
         file = Saved();
@@ -190,29 +124,29 @@ public class FreeModeTests : Stage
 
         Cars[1].transform.position = new Vector3(30, 1, 90);
         Tap(PauseButton);
-        Tap(Org.ResetVehiclePosButtColl);
+        Tap(Garage.ResetVehiclePosButtColl);
         Assert.Equal(new Vector3(4, 0, 50), Cars[1].transform.position);
     }
 
     [Fact]
     public void BuyingNeedsAtLeastThePriceAndClosingEitherMenuBuysNothing()
     {
-        Garage();
+        MakeFreeMode();
         Launch();
         OpenVehicles();
         PlayerPrefs.SetInt("Money", 14999);
-        Tap(Org.BuyButtonsColl[1]);
-        Assert.True(Org.RejectMenu.activeSelf);
-        Tap(Org.RejectMenuCloseButtColl);
-        Assert.False(Org.RejectMenu.activeSelf);
+        Tap(Garage.BuyButtonsColl[1]);
+        Assert.True(Garage.RejectMenu.activeSelf);
+        Tap(Garage.RejectMenuCloseButtColl);
+        Assert.False(Garage.RejectMenu.activeSelf);
 
         PlayerPrefs.SetInt("Money", 15000);
-        Tap(Org.BuyButtonsColl[1]);
-        Assert.True(Org.ConfirmMenu.activeSelf);
-        Tap(Org.ConfirmMenuCloseButtColl);
-        Assert.False(Org.ConfirmMenu.activeSelf);
+        Tap(Garage.BuyButtonsColl[1]);
+        Assert.True(Garage.ConfirmMenu.activeSelf);
+        Tap(Garage.ConfirmMenuCloseButtColl);
+        Assert.False(Garage.ConfirmMenu.activeSelf);
         Assert.Equal(15000, PlayerPrefs.GetInt("Money"));
-        Assert.True(Org.BuyButtons[1].activeSelf);
+        Assert.True(Garage.BuyButtons[1].activeSelf);
     }
 
     [Fact]
@@ -225,13 +159,13 @@ public class FreeModeTests : Stage
         o.AllVehiclesRotY[0] = 90;
         o.AllVehiclesStartPosX[1] = 2;
         Relaunch(o, 2);
-        Assert.True(Org.DriveButtons[0].activeSelf && Org.AllFakeVehiclesGO[0].activeSelf);
-        Assert.False(Org.BuyButtons[0].activeSelf || Cars[0].gameObject.activeSelf);
+        Assert.True(Garage.DriveButtons[0].activeSelf && Garage.AllFakeVehiclesGO[0].activeSelf);
+        Assert.False(Garage.BuyButtons[0].activeSelf || Cars[0].gameObject.activeSelf);
         Assert.Equal(new Vector3(6, 0, 50), Cars[0].transform.position);
         Assert.Equal(90, Cars[0].transform.eulerAngles.y, 3);
-        Assert.True(Org.BuyButtons[2].activeSelf);
-        Assert.True(Cars[1].gameObject.activeSelf && Org.ActiveVehicleButtons[1].activeSelf && Dual.gameObject.activeSelf);
-        Assert.False(Org.DriveButtons[1].activeSelf);
+        Assert.True(Garage.BuyButtons[2].activeSelf);
+        Assert.True(Cars[1].gameObject.activeSelf && Garage.ActiveVehicleButtons[1].activeSelf && Dual.gameObject.activeSelf);
+        Assert.False(Garage.DriveButtons[1].activeSelf);
         Assert.Same(Crane, Dual.SingleCraneScript);
         Assert.Equal(new Vector3(2, 0, 50), Cars[1].transform.position);
     }
@@ -249,7 +183,7 @@ public class FreeModeTests : Stage
         Assert.Equal(8, file.AllVehiclesStartPosX[2]);
         Assert.Equal(50, file.AllVehiclesStartPosZ[2]);
         Assert.Equal(1, PlayerPrefs.GetInt("VehiclesAddVer"));
-        Assert.True(Org.DriveButtons[1].activeSelf && Org.BuyButtons[2].activeSelf);
+        Assert.True(Garage.DriveButtons[1].activeSelf && Garage.BuyButtons[2].activeSelf);
     }
 
     [Fact]
@@ -266,10 +200,10 @@ public class FreeModeTests : Stage
     [Fact]
     public void TheVehiclesMenuDragsAndSpringsBackInside0To36()
     {
-        Garage();
+        MakeFreeMode();
         Launch();
         OpenVehicles();
-        Transform menu = Org.VehiclesMenu.transform;
+        Transform menu = Garage.VehiclesMenu.transform;
         Drag(menu.GetChild(0), 1, -1000);
         Assert.Equal(12, menu.position.x, 3);
         Drag(menu.GetChild(0), 3, -1000);
@@ -293,15 +227,15 @@ public class FreeModeTests : Stage
     [Fact]
     public void TheCarTaskDrivesTowardTheHomeBaseAndSavesTheGarageWhenDisabled()
     {
-        Garage();
+        MakeFreeMode();
         Launch();
-        Assert.Same(Org.CarTask, PauseButton.ConnectedTask);
+        Assert.Same(Garage.CarTask, PauseButton.ConnectedTask);
         Assert.True(Home.gameObject.activeSelf);
         Assert.False(Cars[0].StopOperating);
 
         File.Delete(DataFile);
         Tap(PauseButton);
-        Tap(Org.ResetVehiclePosButtColl);
+        Tap(Garage.ResetVehiclePosButtColl);
         Assert.True(File.Exists(DataFile));
         Assert.Empty(Host.Exceptions);
     }
@@ -333,7 +267,7 @@ public class FreeModeTests : Stage
         Tap(Dual.SwitchMachButtColl);
         File.Delete(DataFile);
         Tap(PauseButton);
-        Tap(Org.ResetVehiclePosButtColl);
+        Tap(Garage.ResetVehiclePosButtColl);
         Assert.True(File.Exists(DataFile));
         Assert.True(Dual.CraneActive[1]);
         Assert.True(truck.StopOperating && Crane.CraneControlsObject.activeSelf);

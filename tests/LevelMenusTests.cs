@@ -7,7 +7,6 @@ using Xunit;
 // Jobs 12-14: the modes menu, the levels menus and the required-vehicles menu with its purchase.
 public class LevelMenusTests : Stage
 {
-    TaskOrganizerFMode6 Garage;
 
     /// <summary>
     /// An off levels menu; each level, named by its scene, holds 0 its play button, 1 the off
@@ -169,52 +168,18 @@ public class LevelMenusTests : Stage
         Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
     }
 
-    /// <summary>
-    /// The free-mode garage as far as buying goes: the driven truck and two vehicles priced 30000 and
-    /// 45000 by the vehicles menu's child names, with the confirm and reject menus.
-    /// </summary>
-    void MakeGarage()
+    /// <summary>The free-mode garage: the driven truck and two vehicles priced 30000 and 45000.</summary>
+    void Shop()
     {
         Scenes("FreeMode");
         Sdk();
-        Menus();
-        GameObject gm = Obj("GameManager");
-        DayNight(gm);
-        Garage = gm.AddComponent<TaskOrganizerFMode6>();
-        Garage.SettingsMenuScript = Settings;
-        Garage.ControlsCam = ControlsCam;
-        Garage.PauseMenu = PauseMenu.gameObject;
-        Garage.MoneyScript = PauseMenu;
-        Garage.VehiclesMenu = PauseMenu.VehiclesMenu;
-        Garage.AllVehiclesGO = new[] { Vehicle().gameObject, Off("Crane"), Off("Dozer") };
-        Garage.AllVehiclesT = Array.ConvertAll(Garage.AllVehiclesGO, v => v.transform);
-        GameObject[] items = Array.ConvertAll(new[] { "00000Truck", "30000Crane", "45000Dozer" }, n => Obj(n, Garage.VehiclesMenu));
-        Garage.BuyButtons = Array.ConvertAll(items, item => Obj("Buy", item));
-        Garage.VehiclesPriceDisplayText = Array.ConvertAll(items, item => Obj("Price", item));
-        Garage.DriveButtons = Array.ConvertAll(items, item => Off("Drive", item));
-        Garage.ActiveVehicleButtons = Array.ConvertAll(items, item => Off("Active", item));
-        Garage.AllFakeVehiclesGO = Array.ConvertAll(items, item => Off("Fake" + item.name));
-        CarTaskFMode6 task = Off("CarTask").AddComponent<CarTaskFMode6>();
-        task.SettingsMenuScript = Settings;
-        task.PauseButtScript = PauseButton;
-        task.HomeBaseTargetPoint = Target("Home");
-        task.SaveLoadItems = Garage;
-        Garage.CarTask = task.gameObject;
-        Garage.CarTaskScript = task;
-        Garage.ConfirmMenu = Off("ConfirmMenu", UI);
-        Garage.ConfirmMenuBuyButtColl = Button("Buy", Garage.ConfirmMenu, -2, -3);
-        Garage.ConfirmMenuBuyButtAnim = Anim(Garage.ConfirmMenuBuyButtColl.gameObject);
-        Garage.ConfirmMenuCloseButtColl = Button("Close", Garage.ConfirmMenu, 2, -3);
-        Garage.ConfirmMenuCloseButtAnim = Anim(Garage.ConfirmMenuCloseButtColl.gameObject);
-        Garage.RejectMenu = Off("RejectMenu", UI);
-        Garage.RejectMenuCloseButtColl = Button("Close", Garage.RejectMenu, 0, -3);
-        Garage.RejectMenuCloseButtAnim = Anim(Garage.RejectMenuCloseButtColl.gameObject);
+        MakeGarage("00000Truck", "30000Crane", "45000Dozer");
     }
 
     [Fact]
     public void MissingVehiclesAreBoughtThroughTheGarageMenusAndTheLevelLoadsOnceAllAreOwned()
     {
-        MakeGarage();
+        Shop();
         PlayerPrefs.SetInt("Money", 50000);
         LevelsMenu6 levels = Levels("Levels", new[] { "Level32" }, "0", "1", "2");
         GameObject req = Req(levels, "Level32");
@@ -256,7 +221,7 @@ public class LevelMenusTests : Stage
     [Fact]
     public void TheCloseButtonClosesTheMenuAndALevelWhoseVehiclesAreAllOwnedLoadsAtOnce()
     {
-        MakeGarage();
+        Shop();
         LevelsMenu6 levels = Levels("Levels", new[] { "Level32", "Level33" }, "0", "2");
         Load();
         levels.gameObject.SetActive(true);

@@ -206,23 +206,11 @@ public class LevelTests : Stage
     CarTask6 Drive(GameObject task, int id, PlayerCar6 car, TaskOrganizer6 org)
     {
         task.tag = "CarTask";
-        CarTask6 t = task.AddComponent<CarTask6>();
+        CarTask6 t = Link(task.AddComponent<CarTask6>(), org, null);
         t.TaskID = id;
         t.TaskMoneyValue = 2000;
-        t.TaskStartMenu = TaskStart.gameObject;
-        t.SettingsMenuScript = Settings;
-        t.ThisTaskPoint = task;
-        t.LevelCompMenu = LevelComp.gameObject;
-        t.LevelCompMenuScript = LevelComp;
-        t.TaskCompMenu = TaskComp.gameObject;
-        t.TaskCompMenuScript = TaskComp;
-        t.ControlsCam = ControlsCam;
-        t.PauseButtScript = PauseButton;
-        t.ObjectsSaveLoad = org;
-        t.CamScreenFade = Fade.gameObject;
         t.PlayerCarScript = car;
         t.MiniMapTargetIcon = Target("Target" + id);
-        t.XtraObjsToEnable = t.XtraObjsToDisable = new GameObject[0];
         return t;
     }
 

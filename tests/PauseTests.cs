@@ -10,8 +10,6 @@ using Xunit;
 public class PauseTests : Stage
 {
     TutorialMenu6 Tutorial;
-    GameObject CarTask;
-    PlayerCar6 Car;
 
     /// <summary>The tutorial with three slides, its Next button, the name field and the company board.</summary>
     void MakeTutorial(TaskOrganizerFMode6 org)
@@ -28,34 +26,6 @@ public class PauseTests : Stage
         Tutorial.NextScreenButtAnim = Anim(Tutorial.NextScreenButtColl.gameObject);
         Tutorial.CompanyNameDisplayBoard = Off("CompanyBoard");
         Tutorial.EnterCompanyNameText = Add<InputField>("NameField", menu);
-    }
-
-    /// <summary>A minimal free-mode garage: one truck (price 20000), driven as a car task toward the home base.</summary>
-    TaskOrganizerFMode6 Garage()
-    {
-        Menus();
-        Car = Vehicle();
-        GameObject gm = Obj("GameManager");
-        DayNight(gm);
-        TaskOrganizerFMode6 org = gm.AddComponent<TaskOrganizerFMode6>();
-        org.PauseMenu = PauseMenu.gameObject;
-        org.SettingsMenuScript = Settings;
-        org.ControlsCam = ControlsCam;
-        org.MoneyScript = PauseMenu;
-        org.AllVehiclesGO = new[] { Car.gameObject };
-        org.AllVehiclesT = new[] { Car.transform };
-        org.VehiclesMenu = Off("GarageMenu");
-        Obj("20000Truck", org.VehiclesMenu);
-        CarTask = Off("CarTask");
-        CarTaskFMode6 task = CarTask.AddComponent<CarTaskFMode6>();
-        task.SettingsMenuScript = Settings;
-        task.PauseButtScript = PauseButton;
-        task.ControlsCam = ControlsCam;
-        task.HomeBaseTargetPoint = Target("HomeBase");
-        task.SaveLoadItems = org;
-        org.CarTask = CarTask;
-        org.CarTaskScript = task;
-        return org;
     }
 
     [Fact]
@@ -86,27 +56,27 @@ public class PauseTests : Stage
     {
         Scenes("FreeMode");
         Sdk();
-        TaskOrganizerFMode6 org = Garage();
-        MakeTutorial(org);
+        MakeGarage("20000Truck");
+        MakeTutorial(Garage);
         Load();
         Host.Step();
         Assert.False(PauseButton.gameObject.activeSelf);
         // The garage's Start drove the truck off already; park it so the tutorial's start shows.
-        CarTask.SetActive(false);
-        Assert.Equal(10000, Car.ColliderWheels[0].brakeTorque);
+        Garage.CarTask.SetActive(false);
+        Assert.Equal(10000, Cars[0].ColliderWheels[0].brakeTorque);
 
         Tap(Tutorial.NextScreenButtColl);
         Assert.Equal(new[] { false, true, false }, Tutorial.AllSlides.Select(s => s.activeSelf));
         Tap(Tutorial.NextScreenButtColl);
         Assert.Equal(new[] { false, false, true }, Tutorial.AllSlides.Select(s => s.activeSelf));
-        Assert.False(CarTask.activeSelf);
+        Assert.False(Garage.CarTask.activeSelf);
 
         Tap(Tutorial.NextScreenButtColl);
         Assert.False(Tutorial.gameObject.activeSelf);
         Assert.True(PauseButton.gameObject.activeSelf);
-        Assert.True(CarTask.activeSelf);
-        Assert.Same(Car, org.CarTaskScript.PlayerCarScript);
-        Assert.Equal(0, Car.ColliderWheels[0].brakeTorque);
+        Assert.True(Garage.CarTask.activeSelf);
+        Assert.Same(Cars[0], Garage.CarTaskScript.PlayerCarScript);
+        Assert.Equal(0, Cars[0].ColliderWheels[0].brakeTorque);
         Assert.Empty(Host.Exceptions);
     }
 
@@ -115,14 +85,14 @@ public class PauseTests : Stage
     {
         Scenes("FreeMode", "MainMenu");
         Sdk();
-        Garage();
+        MakeGarage("20000Truck");
         Load();
         Host.Step();
 
         Tap(PauseButton);
         Host.Step();
         Assert.True(PauseMenu.gameObject.activeSelf && !PauseButton.gameObject.activeSelf);
-        Assert.Equal(10000, Car.ColliderWheels[0].brakeTorque);
+        Assert.Equal(10000, Cars[0].ColliderWheels[0].brakeTorque);
         Assert.Equal("50000", PauseMenu.TotalMoneyTxt.text);
         Assert.Equal(1, PlayerPrefs.GetInt("help1"));
         Assert.False(PauseButton.newHelp.activeSelf);
@@ -143,7 +113,7 @@ public class PauseTests : Stage
         Tap(PauseMenu.CloseButtColl);
         Assert.False(PauseMenu.gameObject.activeSelf);
         Assert.True(PauseButton.gameObject.activeSelf);
-        Assert.Equal(0, Car.ColliderWheels[0].brakeTorque);
+        Assert.Equal(0, Cars[0].ColliderWheels[0].brakeTorque);
 
         Tap(PauseButton);
         Tap(PauseMenu.MainMenuButtColl);

@@ -344,6 +344,40 @@ public abstract class Stage : IDisposable
         return org;
     }
 
+    /// <summary>
+    /// Joins a level task to the level's shared objects as the scene does: each of its public fields
+    /// named like one of them (menus, pause button, cameras, organizer, task points) is set.
+    /// </summary>
+    protected T Link<T>(T task, TaskOrganizer6 org, GameObject nextPoint) where T : MonoBehaviour
+    {
+        var links = new System.Collections.Generic.Dictionary<string, object>
+        {
+            ["ControlsCam"] = ControlsCam, ["ThisTaskPoint"] = task.gameObject, ["NextTaskPoint"] = nextPoint,
+            ["CamScreenFade"] = Fade.gameObject, ["TaskCompMenu"] = TaskComp.gameObject, ["TaskCompMenuScript"] = TaskComp,
+            ["LevelCompMenu"] = LevelComp.gameObject, ["LevelCompMenuScript"] = LevelComp, ["ObjectsSaveLoad"] = org,
+            ["MainCamScript"] = MainCam, ["SettingsMenuScript"] = Settings, ["PauseButtScript"] = PauseButton,
+            ["TaskStartMenu"] = TaskStart.gameObject, ["VariableHolderScript"] = Holder,
+            ["XtraObjsToEnable"] = new GameObject[0], ["XtraObjsToDisable"] = new GameObject[0],
+        };
+        foreach (System.Reflection.FieldInfo field in typeof(T).GetFields())
+        {
+            if (links.TryGetValue(field.Name, out object link))
+            {
+                field.SetValue(task, link);
+            }
+        }
+        return task;
+    }
+
+    /// <summary>The level loads, and Play on its start menu opens the first task.</summary>
+    protected void PlayLevel()
+    {
+        Load();
+        Host.Step();
+        Tap(LevelStart.transform.GetChild(0));
+        Host.Step();
+    }
+
     /// <summary>Day and night on the given object, with a sun, city lights and empty traffic, trees and clouds.</summary>
     protected DayNightController6 DayNight(GameObject on)
     {
@@ -736,5 +770,95 @@ public abstract class Stage : IDisposable
         single.CranePartAxis = 1;
         single.ItsMaxLimit = 90;
         return single;
+    }
+
+    // ---- Free mode: the garage ----
+
+    protected TaskOrganizerFMode6 Garage;
+    protected PlayerCar6[] Cars;
+    protected DualMachTaskFMode6 Dual;
+    protected Transform Home;
+
+    /// <summary>
+    /// The free-mode garage on its game manager (with day and night): one vehicle per photo of the
+    /// pause menu's vehicles menu, named by the photo after its five-digit price and off until the
+    /// garage drives it, each photo holding its buy, drive, active and price objects; a crane on
+    /// each "SDM" vehicle; the car and dual-machine tasks toward the home base; the confirm and
+    /// reject menus.
+    /// </summary>
+    protected void MakeGarage(params string[] photos)
+    {
+        if (PauseMenu == null)
+        {
+            Menus();
+        }
+        GameObject gm = Obj("GameManager");
+        DayNight(gm);
+        Garage = gm.AddComponent<TaskOrganizerFMode6>();
+        Garage.PauseMenu = PauseMenu.gameObject;
+        Garage.MoneyScript = PauseMenu;
+        Garage.SettingsMenuScript = Settings;
+        Garage.ControlsCam = ControlsCam;
+        Garage.ConfirmMenu = Off("ConfirmMenu", UI);
+        Garage.ConfirmMenuBuyButtAnim = Anim((Garage.ConfirmMenuBuyButtColl = Button("Buy", Garage.ConfirmMenu, -2, -3)).gameObject);
+        Garage.ConfirmMenuCloseButtAnim = Anim((Garage.ConfirmMenuCloseButtColl = Button("Close", Garage.ConfirmMenu, 2, -3)).gameObject);
+        Garage.RejectMenu = Off("RejectMenu", UI);
+        Garage.RejectMenuCloseButtAnim = Anim((Garage.RejectMenuCloseButtColl = Button("Close", Garage.RejectMenu, 0, -3)).gameObject);
+        Garage.ResetVehiclePosButtColl = PauseMenu.ResetVehiclePosButt.GetComponent<Collider>();
+        Garage.ResetVehiclePosButtAnimation = Anim(PauseMenu.ResetVehiclePosButt);
+        GameObject menu = Garage.VehiclesMenu = PauseMenu.VehiclesMenu;
+        Sound(menu);
+        menu.AddComponent<VehiclesMenu6>().ControlsCam = ControlsCam;
+        int n = photos.Length;
+        Transform[] items = new Transform[n];
+        Cars = new PlayerCar6[n];
+        for (int i = 0; i < n; i++)
+        {
+            items[i] = Button(photos[i], menu, 4 * i - 4, 0).transform;
+            Add<Collider>("Buy", items[i].gameObject, 0, -1.5f).gameObject.SetActive(i > 0);
+            Add<Collider>("Drive", items[i].gameObject, 0, -1.5f).gameObject.SetActive(false);
+            Obj("Active", items[i].gameObject).SetActive(i == 0);
+            Obj("Price", items[i].gameObject).SetActive(i > 0);
+            Cars[i] = Vehicle(photos[i].Substring(5), 4 * i);
+            if (photos[i].EndsWith("SDM"))
+            {
+                SingleCrane(Cars[i]);
+            }
+            Cars[i].gameObject.SetActive(false);
+        }
+        Garage.BuyButtons = System.Array.ConvertAll(items, p => p.GetChild(0).gameObject);
+        Garage.DriveButtons = System.Array.ConvertAll(items, p => p.GetChild(1).gameObject);
+        Garage.ActiveVehicleButtons = System.Array.ConvertAll(items, p => p.GetChild(2).gameObject);
+        Garage.VehiclesPriceDisplayText = System.Array.ConvertAll(items, p => p.GetChild(3).gameObject);
+        Garage.BuyButtonsColl = System.Array.ConvertAll(Garage.BuyButtons, b => b.GetComponent<Collider>());
+        Garage.DriveButtonsColl = System.Array.ConvertAll(Garage.DriveButtons, b => b.GetComponent<Collider>());
+        Garage.AllVehiclesGO = System.Array.ConvertAll(Cars, c => c.gameObject);
+        Garage.AllVehiclesT = System.Array.ConvertAll(Cars, c => c.transform);
+        Garage.AllVehiclesStartPos = System.Array.ConvertAll(Cars, c => c.transform.position);
+        Garage.VehicleOptionsScript = System.Array.ConvertAll(Cars, c => c.GetComponent<PlayerCarOptions6>());
+        Garage.AllFakeVehiclesGO = System.Array.ConvertAll(Cars, c => Off("Fake" + c.name));
+
+        Home = Target("HomeBase", 0, 200);
+        Home.gameObject.SetActive(false);
+        CarTaskFMode6 carTask = Off("CarTask").AddComponent<CarTaskFMode6>();
+        Garage.CarTask = carTask.gameObject;
+        Garage.CarTaskScript = carTask;
+        carTask.SettingsMenuScript = Settings;
+        carTask.PauseButtScript = PauseButton;
+        carTask.ControlsCam = ControlsCam;
+        carTask.HomeBaseTargetPoint = Home;
+        carTask.SaveLoadItems = Garage;
+        Dual = Off("DualMachTask").AddComponent<DualMachTaskFMode6>();
+        Garage.DualMachTask = Dual.gameObject;
+        Garage.DualMachTaskScript = Dual;
+        Dual.SettingsMenuScript = Settings;
+        Dual.PauseButtScript = PauseButton;
+        Dual.ControlsCam = ControlsCam;
+        Dual.HomeBaseTargetPoint = Home;
+        Dual.SaveLoadItems = Garage;
+        Dual.SwitchMachButtColl = Button("SwitchMachine", UI, -3, -2);
+        Dual.SwitchMachButt = Dual.SwitchMachButtColl.gameObject;
+        Dual.SwitchMachButt.SetActive(false);
+        Dual.CraneActive = new bool[n];
     }
 }

@@ -18,31 +18,8 @@ public class TaskKindsTests : Stage
         Task.tag = tag;
         NextPoint = Off("NextTask");
         Org = Organizer(Task);
-        T task = Task.AddComponent<T>();
-        var links = new System.Collections.Generic.Dictionary<string, object>
-        {
-            ["ControlsCam"] = ControlsCam, ["ThisTaskPoint"] = Task, ["NextTaskPoint"] = NextPoint,
-            ["CamScreenFade"] = Fade.gameObject, ["TaskCompMenu"] = TaskComp.gameObject,
-            ["TaskCompMenuScript"] = TaskComp, ["ObjectsSaveLoad"] = Org, ["MainCamScript"] = MainCam,
-            ["SettingsMenuScript"] = Settings, ["PauseButtScript"] = PauseButton,
-            ["TaskStartMenu"] = TaskStart.gameObject, ["VariableHolderScript"] = Holder,
-        };
-        foreach (var field in typeof(T).GetFields())
-        {
-            if (links.TryGetValue(field.Name, out object link))
-            {
-                field.SetValue(task, link);
-            }
-        }
+        T task = Link(Task.AddComponent<T>(), Org, NextPoint);
         return task;
-    }
-
-    void Play()
-    {
-        Load();
-        Host.Step();
-        Tap(LevelStart.transform.GetChild(0));
-        Host.Step();
     }
 
     static string SaveFile
@@ -91,7 +68,7 @@ public class TaskKindsTests : Stage
     public void HoldingPullShortensTheRopeAndDragsTheVehicleForwardUntilLetGoAndParkingCompletesIt()
     {
         RecoveryTask6 task = Recovery(true);
-        Play();
+        PlayLevel();
         Assert.Equal(2, PlayerPrefs.GetInt("Quarry"));
         Assert.Same(Task, PauseButton.ConnectedTask);
         Assert.Same(task.ConnVehicleT, MainCam.Target);
@@ -124,7 +101,7 @@ public class TaskKindsTests : Stage
     public void UnloadingLengthensTheRopeAndPushesBackWhileTheHoldingFingerStaysDown()
     {
         RecoveryTask6 task = Recovery(false);
-        Play();
+        PlayLevel();
         Tap(task.PullPushButtonColl, 1);
         Frame(TouchOn(task.PullPushButtonColl, TouchPhase.Ended, 0));
         Seconds(1);
@@ -143,9 +120,8 @@ public class TaskKindsTests : Stage
         land.FillIndicatorBar = Obj("FillBar", UI).transform;
         land.LandToFill = Obj("Patch", null, 0, 0, 70).transform;
         land.EndProduct = Off("Road");
-        land.XtraObjsToEnable = land.XtraObjsToDisable = new GameObject[0];
         land.TaskMoneyValue = 900;
-        Play();
+        PlayLevel();
         return land;
     }
 
@@ -207,7 +183,7 @@ public class TaskKindsTests : Stage
         fill.FillIndicatorBar = Obj("FillBar", UI).transform;
         fill.FillLevelTruck = Off("Load").transform;
         fill.TaskMoneyValue = 400;
-        Play();
+        PlayLevel();
         Assert.True(fill.MaterialPour.isPlaying && fill.FillLevelTruck.gameObject.activeSelf);
         Assert.Same(fill.CameraTargetT, MainCam.Target);
         Seconds(5);
