@@ -51,8 +51,6 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        public bool enabled { get; set; } = true;
-
         public Bounds bounds
         {
             get { return Physics.BoxOf(transform); }
@@ -135,7 +133,7 @@ namespace UnityEngine
                     continue;
                 }
                 Collider c = go.GetComponent<Collider>();
-                if (c == null || !c.enabled)
+                if (c == null)
                 {
                     continue;
                 }
@@ -194,7 +192,6 @@ namespace UnityEngine
         public Material material
         {
             get { return materialValue ??= new Material(); }
-            set { materialValue = value; }
         }
 
         public Bounds bounds

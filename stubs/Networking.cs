@@ -16,7 +16,7 @@ namespace UnityEngine.Networking
         }
     }
 
-    public class UnityWebRequest : IDisposable
+    public class UnityWebRequest
     {
         readonly string url;
         Task<byte[]> request;
@@ -55,10 +55,6 @@ namespace UnityEngine.Networking
         {
             HttpClient client = new HttpClient();
             request = client.GetByteArrayAsync(url);
-        }
-
-        public void Dispose()
-        {
         }
     }
 }

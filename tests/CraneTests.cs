@@ -100,8 +100,7 @@ public class CraneTests : Stage
         Seconds(1.5f);
         Assert.Equal(-1.54f, arm.localPosition.x);
         Assert.Equal(-0.75f, leg.localPosition.y);
-        Vector3 aim = (ram.HydraulicShaft.position - ram.HydraulicHolder.position).normalized;
-        Assert.True(Vector3.Distance(aim, ram.HydraulicHolder.forward) < 1e-4f);
+        Assert.True(Quaternion.LookRotation(ram.HydraulicShaft.position - ram.HydraulicHolder.position) == ram.HydraulicHolder.rotation);
 
         DragThumb(truck.Bars[0], 0, -1.6f);
         Seconds(2);

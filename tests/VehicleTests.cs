@@ -63,9 +63,10 @@ public class VehicleTests : Stage
         Host.Step(2);
     }
 
+    /// <summary>Within a degree: a turn of one degree from a reaches b.</summary>
     static bool Same(Quaternion a, Quaternion b)
     {
-        return Quaternion.Angle(a, b) < 1;
+        return Quaternion.RotateTowards(a, b, 1) == b;
     }
 
     [Fact]
@@ -148,7 +149,7 @@ public class VehicleTests : Stage
         Assert.True(Same(Quaternion.Euler(0, -45, 0), cam.localRotation));
         Release(LookLeftButton);
         Seconds(1);
-        Assert.True(Same(Quaternion.identity, cam.localRotation));
+        Assert.True(Same(Quaternion.Euler(0, 0, 0), cam.localRotation));
         Tap(LookRightButton);
         Seconds(1);
         Assert.True(Same(Quaternion.Euler(0, 45, 0), cam.localRotation));

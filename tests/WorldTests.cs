@@ -23,6 +23,11 @@ public class WorldTests : Stage
         return y > 180 ? y - 360 : y;
     }
 
+    static void Faces(Transform t, Vector3 point)
+    {
+        Assert.True(Quaternion.LookRotation(point - t.position) == t.rotation);
+    }
+
     static void Near(Vector3 expected, Vector3 actual)
     {
         Assert.True(Vector3.Distance(expected, actual) < 1e-3f, expected + " != " + actual);
@@ -101,7 +106,7 @@ public class WorldTests : Stage
         Transform pointer = MiniMap.InCarItemsObj.GetChild(0).GetChild(1);
         Transform icon = pointer.GetChild(0);
         Assert.Equal(new Vector3(0, 0, 120), icon.localPosition);
-        Near((goal.position - pointer.position).normalized, pointer.forward);
+        Faces(pointer, goal.position);
 
         goal.SendMessage("OnBecameVisible");
         Host.Step();
@@ -223,10 +228,10 @@ public class WorldTests : Stage
         cycle.secondsInFullDay = 1;
         cycle.currentTimeOfDay = 0.45f;
         Load();
-        Near((MainCam.transform.position - cloud.position).normalized, cloud.forward);
+        Faces(cloud, MainCam.transform.position);
         MainCam.transform.position = new Vector3(100, 0, 0);
         Seconds(5);
-        Near((MainCam.transform.position - cloud.position).normalized, cloud.forward);
+        Faces(cloud, MainCam.transform.position);
 
         cycle.gameObject.SetActive(true);
         Host.Step(2);
@@ -358,7 +363,7 @@ public class WorldTests : Stage
         Assert.True(Quaternion.Euler(0, 0, -80) == gate.barrier.localRotation);
         gate.SendMessage("OnTriggerExit", trailer);
         Seconds(2.5f);
-        Assert.True(Quaternion.identity == gate.barrier.localRotation);
+        Assert.True(Quaternion.Euler(0, 0, 0) == gate.barrier.localRotation);
     }
 
     [Fact]
@@ -433,7 +438,7 @@ public class WorldTests : Stage
         Load();
         yard.SendMessage("OnTriggerEnter", truck);
         Host.Step();
-        Near((MainCam.transform.position - symbol.position).normalized, symbol.forward);
+        Faces(symbol, MainCam.transform.position);
         yard.SendMessage("OnTriggerExit", truck);
         Quaternion facing = symbol.rotation;
         MainCam.transform.position = new Vector3(200, 0, 0);
