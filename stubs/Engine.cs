@@ -219,12 +219,7 @@ namespace UnityEngine
             }
             foreach (Component c in go.components.ToArray())
             {
-                if (c is MonoBehaviour mb)
-                {
-                    Sleep(mb);
-                    behaviours.Remove(mb);
-                }
-                c.destroyed = true;
+                DestroyComponent(c);
             }
             go.destroyed = true;
             go.transform.parent?.children.Remove(go.transform);
@@ -285,6 +280,18 @@ namespace UnityEngine
             return time >= at - 1e-4;
         }
 
+        /// <summary>Calls the method on each enabled, started behaviour of an active object.</summary>
+        static void CallStarted(string name)
+        {
+            foreach (MonoBehaviour mb in behaviours.ToArray())
+            {
+                if (mb.live && mb.started && !mb.destroyed)
+                {
+                    Call(mb, name);
+                }
+            }
+        }
+
         internal static void Frame()
         {
             frameCount++;
@@ -305,20 +312,8 @@ namespace UnityEngine
                     }
                 }
             }
-            foreach (MonoBehaviour mb in behaviours.ToArray())
-            {
-                if (mb.live && mb.started && !mb.destroyed)
-                {
-                    Call(mb, "FixedUpdate");
-                }
-            }
-            foreach (MonoBehaviour mb in behaviours.ToArray())
-            {
-                if (mb.live && mb.started && !mb.destroyed)
-                {
-                    Call(mb, "Update");
-                }
-            }
+            CallStarted("FixedUpdate");
+            CallStarted("Update");
             foreach (PendingInvoke inv in invokes.ToArray())
             {
                 if (inv.owner.destroyed)

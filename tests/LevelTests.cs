@@ -229,10 +229,7 @@ public class LevelTests : Stage
         park0.AddComponent<CarTaskComp6>();
         park1.AddComponent<CarTaskComp6>();
         PlayerPrefs.SetInt("Money", 1000);
-        Load();
-        Host.Step();
-        Tap(LevelStart.transform.GetChild(0));
-        Host.Step();
+        PlayLevel();
         Assert.True(TaskStart.gameObject.activeSelf);
         Assert.Same(tasks[0], PauseButton.ConnectedTask);
         Assert.Equal(0, car.ColliderWheels[0].brakeTorque);
@@ -278,10 +275,7 @@ public class LevelTests : Stage
         t.RollerRoadMaker = Off("RollerRoad");
         GameObject drum = Off("Drum");
         t.RollerRoadMaker.AddComponent<RollerRoadTrigger6>().RollerDrumCollObj = drum;
-        Load();
-        Host.Step();
-        Tap(LevelStart.transform.GetChild(0));
-        Host.Step();
+        PlayLevel();
         Assert.True(drum.activeSelf);
 
         t.RollerRoadMaker.SendMessage("OnTriggerEnter", box0);
