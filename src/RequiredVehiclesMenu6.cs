@@ -126,6 +126,7 @@ if (BoughtVehicle)
 {
 	VehiclesPhotos[VehicleToBuySeq].SetActive(false);
 	TotalDisabVehiclesPhotos++;
+	OwnedVehicles[VehicleToBuySeq] = 1;
 	if (TotalDisabVehiclesPhotos >= VehiclesPhotosLength)
 	{
 		ConnLevelMenuScript.LoadNewLevel();

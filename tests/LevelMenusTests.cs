@@ -201,6 +201,11 @@ public class LevelMenusTests : Stage
         Assert.Equal(1, Garage.DataToFromDisk.VehiclesIdentitySeq[1]);
 
         Seconds(1.5f);
+        Tap(Part(req, "Close"));
+        Tap(Part(levels.gameObject, "Level32/Play"));
+        Seconds(0.3f);
+        Assert.True(req.activeSelf);
+        Assert.True(dozer.gameObject.activeSelf);
         Tap(dozer);
         Assert.True(Garage.RejectMenu.activeSelf);
         Tap(Garage.RejectMenuCloseButtColl);
