@@ -532,12 +532,12 @@ public class PlayerCar6 : MonoBehaviour
 
 		MainCamScript.ChangeTarget(ThisTransform, CameraDistance, FromDualMachTask);
 
+		StopOperating = false;
+		EnableControls();
 		if (FuelConsumptionSymbol)
 		{
 			ThisVehicleFuelScript.CheckFuelLevel();
 		}
-		StopOperating = false;
-		EnableControls();
 	}
 
 	public void StopTheTask()

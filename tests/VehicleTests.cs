@@ -186,6 +186,17 @@ public class VehicleTests : Stage
         Assert.Equal(3300, PlayerPrefs.GetFloat("TruckTD", -1));
         Host.Step();
         Assert.True(FuelBars[0].GetComponent<Animator>().enabled);
+
+        FuelMenuCar.gameObject.SetActive(false);
+        Car.StartTheVehicle(false);
+        Assert.True(Car.StopOperating && !Car.PedalsObject.activeSelf && FuelMenuCar.gameObject.activeSelf);
+        AllWheels(Car, 0, 10000);
+        PlayerPrefs.SetInt("Money", 500);
+        Host.Step();
+        Tap(FuelMenuCar.BuyButtonColl);
+        Seconds(0.3f);
+        Assert.True(!Car.StopOperating && Car.PedalsObject.activeSelf);
+        AllWheels(Car, 0, 0);
         Assert.Empty(Host.Exceptions);
     }
 
