@@ -226,6 +226,7 @@ public class DualMachTask6: MonoBehaviour
         if (SingleCraneScript)
         {
             SingleCraneScript.StopTheCrane();
+            PlayerCarScript.StartTheVehicle(true);
         }
         else if (MultipleCraneScript)
         {
@@ -241,8 +242,7 @@ public class DualMachTask6: MonoBehaviour
 
         if (CraneHookBottom)
         {
-            // A hook still holding an object drops it instead of being hidden. When a hook is
-            // assigned, the truck is not restarted in this method.
+            // A hook still holding an object drops it instead of being hidden.
             if (CraneHookBottom.transform.childCount>0)
             {
                 CraneHookScript.DropTheObject();
@@ -252,7 +252,7 @@ public class DualMachTask6: MonoBehaviour
                 CraneHookBottom.SetActive(false);
             }
         }
-        else
+        else if (!SingleCraneScript)
         {
             PlayerCarScript.StartTheVehicle(true);
         }

@@ -313,4 +313,24 @@ public class CraneTests : Stage
         Assert.False(switchButt.gameObject.activeSelf || hook.gameObject.activeSelf || OptionsButton.activeSelf);
         Assert.Empty(Host.Exceptions);
     }
+
+    [Fact]
+    public void WithASingleCraneAndAHookSwitchingBackRestartsTheTruck()
+    {
+        PlayerCar6 car = Vehicle();
+        CraneSingle6 crane = SingleCrane("VertBR", 0);
+        DualMachTask6 task = Task<DualMachTask6>(crane.gameObject, CraneHook(crane.CranePart), true);
+        task.SwitchMachButtColl = Button("Switch", UI, -8, 2.5f);
+        task.SwitchMachButt = task.SwitchMachButtColl.gameObject;
+        task.MiniMapTargetIcon = Target("Yard");
+        task.PlayerCarScript = car;
+        PlayLevel();
+        Tap(task.SwitchMachButtColl);
+        Assert.True(car.StopOperating && crane.CraneControlsObject.activeSelf);
+        Host.Step();
+        Tap(task.SwitchMachButtColl);
+        Assert.True(!car.StopOperating && car.PedalsObject.activeSelf && !crane.CraneControlsObject.activeSelf);
+        Assert.All(car.ColliderWheels, w => Assert.Equal(0, w.brakeTorque));
+        Assert.Empty(Host.Exceptions);
+    }
 }
