@@ -410,7 +410,6 @@ public class CraneMulti6 : MonoBehaviour
     }
     /// <summary>
     /// Wind-up order: rope in, then arm bars, then base yaw, then arm-holder pitch, then supports.
-    /// If the first arm bar's z is exactly 0, the chain stops here and no task is notified.
     /// </summary>
     void windupcrane()
     {
@@ -427,6 +426,10 @@ public class CraneMulti6 : MonoBehaviour
             else if (ArmBars[0].localPosition.z > 0)
             {
                 StartCoroutine(windupcranePositiveValues());
+            }
+            else
+            {
+                StartCoroutine(windupcrane1());
             }
         }
     }
@@ -445,6 +448,10 @@ public class CraneMulti6 : MonoBehaviour
         else if (ArmBars[0].localPosition.z > 0)
         {
             StartCoroutine(windupcranePositiveValues());
+        }
+        else
+        {
+            StartCoroutine(windupcrane1());
         }
     }
     /// <summary>

@@ -370,8 +370,6 @@ public class CraneMultiBKUP6 : MonoBehaviour
         }
         else
         {
-            // When the z position is exactly 0, neither branch runs, so the fold-up chain never
-            // starts and the task is never told the crane is closed.
             if (ArmBars[0].localPosition.z < 0)
             {
                 StartCoroutine(windupcraneNegativeValues());
@@ -379,6 +377,10 @@ public class CraneMultiBKUP6 : MonoBehaviour
             else if (ArmBars[0].localPosition.z > 0)
             {
                 StartCoroutine(windupcranePositiveValues());
+            }
+            else
+            {
+                StartCoroutine(windupcrane1());
             }
         }
     }
@@ -399,6 +401,10 @@ public class CraneMultiBKUP6 : MonoBehaviour
         else if (ArmBars[0].localPosition.z > 0)
         {
             StartCoroutine(windupcranePositiveValues());
+        }
+        else
+        {
+            StartCoroutine(windupcrane1());
         }
     }
 

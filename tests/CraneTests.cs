@@ -118,6 +118,19 @@ public class CraneTests : Stage
         Seconds(2);
         Assert.Equal(0, leg.localPosition.y);
         Assert.Equal(-0.5f, arm.localPosition.x);
+
+        Assert.Equal(0, truck.ArmBars[0].localPosition.z);
+        truck.StartTheCrane(false);
+        Seconds(2);
+        Assert.Equal(-0.75f, leg.localPosition.y);
+        truck.CraneBase.localEulerAngles = new Vector3(0, 30, 0);
+        task.CraneIsClosedNow = false;
+        truck.StopTheCrane(true);
+        Seconds(2);
+        Assert.Equal(0, truck.CraneBase.localRotation.y);
+        Assert.True(task.CraneIsClosedNow);
+        Seconds(2);
+        Assert.Equal(0, leg.localPosition.y);
         Assert.Empty(Host.Exceptions);
     }
 
