@@ -87,7 +87,7 @@ DirVector = new Vector3(0, 0, -Distance);
 Target = newtarget;
 	// Keeping x and y avoids a jump when switching between linked targets.
 	if (!fromdualmach){
-	x = Target.eulerAngles.y;
+	x = 0;
 	y = 10;
 	}
 }

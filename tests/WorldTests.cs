@@ -65,6 +65,15 @@ public class WorldTests : Stage
         }
         Seconds(3);
         Assert.Equal(4, Dist(cam, car), 1);
+
+        Transform turned = Obj("Turned", null, 20, 0, 50).transform;
+        turned.eulerAngles = new Vector3(0, 90, 0);
+        cam.ChangeTarget(turned, 8, false);
+        Seconds(3);
+        Assert.Equal(8, Dist(cam, turned), 1);
+        // Behind a target facing +x: 8 cos 10 (7.88) back along x, at its z.
+        Assert.Equal(12.12f, cam.transform.position.x, 1);
+        Assert.Equal(50, cam.transform.position.z, 1);
     }
 
     [Fact]
