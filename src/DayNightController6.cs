@@ -41,9 +41,9 @@ AllTrees = new Material[AllTreesCount];
 	for (int x=0; x < AllTreesCount; x++){
 	AllTrees[x] = AllTreesObject.GetChild(x).gameObject.GetComponent<Renderer>().material;
 	}
-// Passing the stored setting as both arguments reapplies it; a stored 2 also saves the defaults
-// before loading them.
-ChangeTimeSettings(PlayerPrefs.GetInt("TimeSettings", 0), PlayerPrefs.GetInt("TimeSettings", 0));
+// Reapplies the stored setting with no previous one, so a stored 2 loads the saved cycle without
+// saving the scene's defaults over it.
+ChangeTimeSettings(-1, PlayerPrefs.GetInt("TimeSettings", 0));
 }
 void UpdateSun(){
 // One full turn of the sun per cycle; 0.25 gives 90 degrees.

@@ -220,6 +220,13 @@ public class WorldTests : Stage
         Seconds(6);
         dn.ChangeTimeSettings(0, 2);
         Assert.Equal(saved, dn.currentTimeOfDay, 3);
+
+        PlayerPrefs.SetFloat("CurrDayTime", 0.7f);
+        DayNightController6 next = DayNight(Obj("NextScene"));
+        Host.Step();
+        Assert.Equal(0.7f, next.currentTimeOfDay, 3);
+        Assert.True(next.AllCityLightsObject.activeSelf);
+        Assert.Equal(0.7f, PlayerPrefs.GetFloat("CurrDayTime", 0));
     }
 
     [Fact]
