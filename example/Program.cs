@@ -54,7 +54,9 @@ static class Program
 
         GameObject cam = Child("Controls Camera", scene, Vector3.zero);
         ControlsCam = cam.AddComponent<Camera>();
-        Child("SDKManager", scene, Vector3.zero).AddComponent<SDKManager>();
+        GameObject sdk = new GameObject("SDKManager");
+        sdk.SetActive(false);
+        sdk.AddComponent<SDKManager>();
         ConsentPanel = Child("TiaoKuan", scene, new Vector3(0, 0, 8)).AddComponent<TiaoKuan>();
 
         GameObject buttons = Child("Buttons", scene, Vector3.zero);
@@ -68,6 +70,7 @@ static class Program
         LoadingIndicator = menu.LevelLoadingIndicator = Child("Loading", buttons, Vector3.zero);
         LoadingIndicator.SetActive(false);
 
+        sdk.SetActive(true);
         scene.SetActive(true);
     }
 

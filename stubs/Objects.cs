@@ -41,9 +41,13 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go)
+            if (go && go.transform.parent)
             {
-                go.transform.root.gameObject.keptOnLoad = true;
+                Debug.Log("Warning: DontDestroyOnLoad keeps only a root object; " + go.name + " is not one.");
+            }
+            else if (go)
+            {
+                go.keptOnLoad = true;
             }
         }
 
