@@ -50,7 +50,7 @@ public class BuyFuelMenuCar6:MonoBehaviour {
 				
 				if (TheTouch.phase == TouchPhase.Began) {
 
-					if (HitTouch.collider == BuyButtonColl) {
+					if (HitTouch.collider == BuyButtonColl && !IsInvoking ("WaitAndDoWork")) {
 						
 
 

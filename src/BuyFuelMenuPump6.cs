@@ -54,14 +54,14 @@ public class BuyFuelMenuPump6:MonoBehaviour {
 				
 				if (TheTouch.phase == TouchPhase.Began) {
 
-					if (HitTouch.collider == BuyButtonColl) {
+					if (HitTouch.collider == BuyButtonColl && !IsInvoking ("WaitAndDoWork")) {
                       
 						BuyButtAnimation.Play ();
 						CloseThis = false;
 						Invoke ("WaitAndDoWork", BuyButtAnimation.clip.length);
 
 
-					} else if (HitTouch.collider == CloseButtonColl) {
+					} else if (HitTouch.collider == CloseButtonColl && !IsInvoking ("WaitAndDoWork")) {
 
 						CloseButtAnimation.Play ();
 						CloseThis = true;

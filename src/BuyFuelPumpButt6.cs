@@ -43,7 +43,7 @@ public class BuyFuelPumpButt6:MonoBehaviour {
 				
 				if (TheTouch.phase == TouchPhase.Began) {
 
-					if (HitTouch.collider == ThisButtColl) {
+					if (HitTouch.collider == ThisButtColl && !IsInvoking ("WaitAndDoWork")) {
 						
                        
 

@@ -99,7 +99,7 @@ public class MiniMapBKUP6 : MonoBehaviour
                       		// view.
                       		for (int i2 = 0; i2 < TotalIcons; i2++)
                             {									
-								InCarIconChilds[i2].localPosition = TargetIconsPos[i2];
+								InCarIconChilds[i2].position = TargetIconsPos[i2];
 							}
 
 							FullScreen = true;

@@ -153,11 +153,16 @@ public class PlayerCarOptions6 : MonoBehaviour
 
   void ActivateCabinCamera()
   {
+    // Like ActivateMainCamera, a vehicle without InteriorCamButtons has no cabin view, so the main
+    // camera stays.
+    if (InteriorCamButtons == null)
+    {
+      return;
+    }
     MainCam.SetActive(false);
     MainCam.transform.parent = this.transform;
     FakeCarInterior.SetActive(false);
     RealCarInterior.SetActive(true);
-    // Unlike ActivateMainCamera, this assumes InteriorCamButtons is assigned.
     InteriorCamButtons.SetActive(true);
   }
 

@@ -10,7 +10,7 @@ public class SteerButtons6 : MonoBehaviour
     #region Other Variables
     private int LeftButtFingTouch = -1, RightButtFingTouch = -1;
 
-    private WheelCollider[] WheelsToSteer;
+    private WheelCollider[] WheelsToSteer = new WheelCollider[2];
     private float MaxSteerAngle = 0, SteerValue = 0;
     private int SteerOrigin = 1;
     #endregion
@@ -132,10 +132,12 @@ public class SteerButtons6 : MonoBehaviour
         StartCoroutine(SetSteerAngleToZero());
     }
 
-    IEnumerator SetSteerAngleToZero() //Will keep running until steering is back to 0 and will make it zero on last run
+    IEnumerator SetSteerAngleToZero() //Will keep running until steering is back to 0 and will make it zero on last run; a held button ends it
     {
         while (SteerValue != 0)
         {
+            if (LeftButtFingTouch != -1 || RightButtFingTouch != -1)
+            { yield break; }
             SteerValue = Mathf.MoveTowards(SteerValue, 0, Time.deltaTime * 50);
             yield return null;
         }

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class TiltControl6 : MonoBehaviour
 {
-	private WheelCollider[] WheelsToSteer;
+	private WheelCollider[] WheelsToSteer = new WheelCollider[2];
 	#region Other Variables
 	private float MaxSteerAngle = 0, SteerOrigin = 1;
 	#endregion

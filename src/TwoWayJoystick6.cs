@@ -13,7 +13,7 @@ public class TwoWayJoystick6 : MonoBehaviour
 	public VariableHolder6 VariableHolderScript;
 	public Transform Bar;
 	public Renderer BarRenderer;
-	WheelCollider[] WheelsToSteer;
+	WheelCollider[] WheelsToSteer = new WheelCollider[2];
 	float MaxLeft = 0;
 	float MaxRight = 0;
 	float Center = 0;

@@ -300,6 +300,16 @@ namespace UnityEngine
         {
             Engine.invokes.Add(new Engine.PendingInvoke { owner = this, method = methodName, due = Engine.time + time });
         }
+
+        public bool IsInvoking(string methodName)
+        {
+            return Engine.invokes.Exists(i => i.owner == this && i.method == methodName);
+        }
+
+        public void CancelInvoke(string methodName)
+        {
+            Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
+        }
     }
 
     public sealed class Coroutine

@@ -255,6 +255,7 @@ public class VehicleTests : Stage
 
         Pump(station);
         Tap(FuelMenuPump.BuyButtonColl);
+        Tap(FuelMenuPump.BuyButtonColl); // again before its animation ends: one purchase
         Seconds(0.3f);
         Assert.False(FuelMenuPump.gameObject.activeSelf || Car.StopOperating);
         Assert.Equal(936, PlayerPrefs.GetInt("Money"));
@@ -280,6 +281,7 @@ public class VehicleTests : Stage
         Host.Step();
         Assert.Equal("500", FuelMenuCar.RefillCostTxt.text);
         Tap(FuelMenuCar.BuyButtonColl);
+        Tap(FuelMenuCar.BuyButtonColl); // again before its animation ends: one purchase
         Seconds(0.3f);
         Assert.False(FuelMenuCar.gameObject.activeSelf || Car.StopOperating);
         Assert.Equal(500, PlayerPrefs.GetInt("Money"));
@@ -321,6 +323,9 @@ public class VehicleTests : Stage
         Assert.True(MainCam.gameObject.activeSelf && Car.transform.GetChild(4).gameObject.activeSelf);
         Assert.False(cabin.gameObject.activeSelf || InteriorCamButtons.activeSelf);
         Assert.Null(MainCam.transform.parent);
+        Car.GetComponent<PlayerCarOptions6>().InteriorCamButtons = null;
+        Tap(SwitchCamButton);
+        Assert.True(MainCam.gameObject.activeSelf);
 
         Tap(OptionsButton.GetComponent<Collider>());
         Assert.False(OptionsMenu.activeSelf);
@@ -341,6 +346,12 @@ public class VehicleTests : Stage
     {
         Build();
         Car.ColliderWheels[1].tag = "-1";
+        Load();
+        // Shown before any vehicle hands them wheels, the controls wait.
+        Steering.Skip(1).ToList().ForEach(s => s.SetActive(true));
+        Host.Step();
+        Assert.Empty(Host.Exceptions);
+        Steering.Skip(1).ToList().ForEach(s => s.SetActive(false));
         Drive();
         Host.Step();
         WheelCollider wheel = Car.ColliderWheels[0];
@@ -359,6 +370,11 @@ public class VehicleTests : Stage
         Collider right = Steering[1].transform.GetChild(1).GetComponent<Collider>();
         Tap(right);
         Seconds(0.6f);
+        Assert.Equal(-30, Car.ColliderWheels[1].steerAngle, 3);
+        Release(right);
+        Seconds(0.1f);
+        Tap(right);
+        Seconds(1);
         Assert.Equal(-30, Car.ColliderWheels[1].steerAngle, 3);
         Release(right);
         Seconds(1);

@@ -169,6 +169,7 @@ public class WorldTests : Stage
         Assert.Equal(75, mini.MiniCam.orthographicSize);
         Assert.True(mini.CloseButtonGO.activeSelf);
         Assert.Equal(0.925f, ControlsCam.WorldToViewportPoint(mini.CloseButtonT.position).x, 4);
+        Near(mini.HomeYardTargetIconT.position, mini.InCarIconChilds[0].position);
         for (int i = 0; i < 10; i++)
         {
             Frame(TouchAt(new Vector2(900, 500), TouchPhase.Moved, 0, 100, 0));
