@@ -74,8 +74,7 @@ public class MainCameraBKUP6 : MonoBehaviour
 				{ //zoom out
 					DirVector.z -= (Time.deltaTime * 15f);
 				}
-				// Zoom is clamped only on the behind side. With the default 4 to 10, z stays
-				// within -10 to -4.
+				// With the default 4 to 10, z stays within -10 to -4 (4 to 10 in front).
 				DirVector.z = Mathf.Clamp(DirVector.z, -MaxPinchZoomDist, -MinPinchZoomDist);
 			}
 			else if (DirVector.z > 0)
@@ -88,6 +87,7 @@ public class MainCameraBKUP6 : MonoBehaviour
 				{ //zoom out
 					DirVector.z += (Time.deltaTime * 15f);
 				}
+				DirVector.z = Mathf.Clamp(DirVector.z, MinPinchZoomDist, MaxPinchZoomDist);
 			}
 			// Saved every two-finger frame. The first frame of a new pinch compares against the
 			// last saved distance.

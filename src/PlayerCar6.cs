@@ -542,6 +542,7 @@ public class PlayerCar6 : MonoBehaviour
 
 	public void StopTheTask()
 	{
+		CancelInvoke("WaitForSound");
 		OptionMenuScript.ActivateMainCamera();
 		if (ThisTransform.name.StartsWith("Tow"))
 		{
@@ -636,7 +637,8 @@ public class PlayerCar6 : MonoBehaviour
 	void GearLeverTouched(int gearfingerid)
 	{
 		VariableHolderScript.PedalsTouched = true;
-		FingerID = gearfingerid;
+		// A pedal held by another finger keeps FingerID, so lifting it still stops the car.
+		if (!PedalsTouched) { FingerID = gearfingerid; }
 
 		// The lever toggles by comparing its exact position with the two marker objects, so it
 		// must only ever be placed at one of them.
