@@ -41,7 +41,7 @@ public class SDKManager : MonoBehaviour
 
     /// <summary>
     /// Gates full-screen ads on 233LY: it becomes true only after the delay started in Start, and
-    /// onAdShow sets it back to false.
+    /// onAdShow sets it back to false until the delay it starts again has passed.
     /// </summary>
     bool isCanShowFullAd = false;
     public float backButtonCooldown = 2.0f;
@@ -619,11 +619,11 @@ public class SDKManager : MonoBehaviour
         {
             isCloseInterstitialOrRewardAd = true;
         }
-        // && binds tighter than ||, so only the 4001 test is limited to 233LY; 4002-4004 clear
-        // isCanShowFullAd on every channel.
-        if (symbol == "233LY" && s.Contains("\"param\":4001,") || s.Contains("\"param\":4002,") || s.Contains("\"param\":4003,") || s.Contains("\"param\":4004,"))
+        // On 233LY a full-screen ad showing holds the next one for another 180 seconds.
+        if (symbol == "233LY" && (s.Contains("\"param\":4001,") || s.Contains("\"param\":4002,") || s.Contains("\"param\":4003,") || s.Contains("\"param\":4004,")))
         {
             isCanShowFullAd = false;
+            StartCoroutine(DelayCall(180));
         }
     }
     public void onAdFailed(object obj)

@@ -164,7 +164,10 @@ public class SetPosition6 : MonoBehaviour
                         }
 						if (PlayerPrefs.GetInt("newHelp3", 0) == 0)
 						{
-							newHelp3.SetActive(false);
+							if (newHelp3 != null)
+							{
+								newHelp3.SetActive(false);
+							}
 							PlayerPrefs.SetInt("newHelp3", 1);
 						}
 						SDKManager.GetInstance().AdShowRequest_Unity(3, 4002);

@@ -183,6 +183,9 @@ public class SlidingMenuFlick6 : MonoBehaviour
 
     void OnDisable()
     {
+        // Closing stops a running move, so the next flick may start one afresh.
+        CamAlreadyMoving = false;
+        AnotherSwipe = false;
         PauseMenu.SetActive(true);
         AudioSound.clip = MenuSoundClip;
     }

@@ -185,6 +185,9 @@ public class AdsTests : Stage
         sdk.gameObject.SendMessage("onAdShow", "{\"param\":4001,}");
         sdk.AdShowRequest_Unity(9);
         Assert.Equal("", Asked());
+        Seconds(180);
+        sdk.AdShowRequest_Unity(9);
+        Assert.Equal("showInterstitialAd 4002", Asked());
     }
 
     [Fact]

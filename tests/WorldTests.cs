@@ -441,6 +441,11 @@ public class WorldTests : Stage
         next.newHelp3 = Obj("NextHint");
         next.gameObject.SetActive(true);
         Assert.False(next.newHelp3.activeSelf);
+        PlayerPrefs.SetInt("newHelp3", 0);
+        control.newHelp3 = null; // no hint object
+        Tap(control.SwitchMachButtColl);
+        Assert.Equal(1, PlayerPrefs.GetInt("newHelp3"));
+        Assert.Empty(Host.Exceptions);
     }
 
     [Fact]
@@ -494,6 +499,16 @@ public class WorldTests : Stage
         Tap(flick.ThisMenuCloseButtColl);
         Assert.False(menu.activeSelf);
         Assert.True(pause.activeSelf);
+
+        menu.SetActive(true);
+        Tap(flick.VehiclesPhotosColl[0]);
+        Frame(TouchOn(flick.VehiclesPhotosColl[0], TouchPhase.Ended, 0, -20));
+        Tap(flick.ThisMenuCloseButtColl); // closed mid-move, then flicked again
+        menu.SetActive(true);
+        Tap(flick.VehiclesPhotosColl[0]);
+        Frame(TouchOn(flick.VehiclesPhotosColl[0], TouchPhase.Ended, 0, -20));
+        Seconds(3);
+        Assert.Equal(20, ControlsCam.transform.position.x);
     }
 
     [Fact]
