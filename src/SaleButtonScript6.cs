@@ -26,7 +26,7 @@ public class SaleButtonScript6 : MonoBehaviour
 		while (!www.isDone)
 			yield return null;
 
-		if (www.isDone)
+		if (www.isDone && www.downloadedBytes > 0)
 		{
 			Debug.Log(www.downloadHandler.text);
 			string show = www.downloadHandler.text;
@@ -36,5 +36,6 @@ public class SaleButtonScript6 : MonoBehaviour
 			//show error message
 			Debug.Log("Nothing");
 		}
+		www.Dispose();
 	}
 }

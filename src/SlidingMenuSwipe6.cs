@@ -130,7 +130,7 @@ public class SlidingMenuSwipe6 : MonoBehaviour
             }
             else if (TargetXPos==27)
             {
-                if (TargetPosition.x<TargetXPos-0.3f)
+                if (TargetPosition.x<TargetXPos+0.03f)
                 {
                     TargetPosition.x = TargetXPos;
                 }

@@ -40,8 +40,10 @@ public class TaskStartMenu6 : MonoBehaviour
 				// once.
 				if (touch.phase == TouchPhase.Began) //was the touch on screen started now?
                 {
-					if (hit.collider == CloseButtColl) //was the collider of the hit object and close button collider same?
+					// Only while the panel is still waiting to close, so it closes once.
+					if (hit.collider == CloseButtColl && IsInvoking("AllDone")) //was the collider of the hit object and close button collider same?
                     {
+                        CancelInvoke("AllDone");
                         SDKManager.GetInstance().AdShowRequest_Unity(7, -1);
                         AllDone ();
 					}

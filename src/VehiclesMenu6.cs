@@ -65,7 +65,7 @@ void Update () {
 System.Collections.IEnumerator MovePosition(float TargetXPos){
 Vector3 pos;
 // Exact float equality ends the loop only because the snap below forces x onto the bound once
-// within 0.03 and 0.3 of it.
+// within 0.03 of it.
 while (MenuSlider.position.x != TargetXPos){
 pos = MenuSlider.position;
 pos.x = Mathf.Lerp(pos.x, TargetXPos, Time.deltaTime * 3f);
@@ -74,7 +74,7 @@ pos.x = Mathf.Lerp(pos.x, TargetXPos, Time.deltaTime * 3f);
 		pos.x = SliderMin;
 		}
 	} else if (TargetXPos == SliderMax){
-		if (pos.x < 35.7f){
+		if (pos.x < 36.03f){
 		pos.x = SliderMax;
 		}
 	}

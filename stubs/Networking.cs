@@ -16,9 +16,10 @@ namespace UnityEngine.Networking
         }
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         readonly string url;
+        HttpClient client;
         Task<byte[]> request;
 
         UnityWebRequest(string url)
@@ -53,8 +54,13 @@ namespace UnityEngine.Networking
 
         public void SendWebRequest()
         {
-            HttpClient client = new HttpClient();
+            client = new HttpClient();
             request = client.GetByteArrayAsync(url);
+        }
+
+        public void Dispose()
+        {
+            client?.Dispose();
         }
     }
 }

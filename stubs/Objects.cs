@@ -300,6 +300,16 @@ namespace UnityEngine
         {
             Engine.invokes.Add(new Engine.PendingInvoke { owner = this, method = methodName, due = Engine.time + time });
         }
+
+        public bool IsInvoking(string methodName)
+        {
+            return Engine.invokes.Exists(inv => inv.owner == this && inv.method == methodName);
+        }
+
+        public void CancelInvoke(string methodName)
+        {
+            Engine.invokes.RemoveAll(inv => inv.owner == this && inv.method == methodName);
+        }
     }
 
     public sealed class Coroutine
