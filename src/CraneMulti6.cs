@@ -455,18 +455,21 @@ public class CraneMulti6 : MonoBehaviour
         }
     }
     /// <summary>
-    /// The loop condition checks only ArmBars[0], but every bar moves toward ArmBarsMin[1]. The
-    /// yield sits inside the foreach, so the bars advance one per frame.
+    /// Every bar moves toward its own ArmBarsMin, and the loop goes on until all of them are in.
+    /// The yield sits inside the for, so the bars advance one per frame.
     /// </summary>
     IEnumerator windupcranePositiveValues()
     {//if crane Arms z value is positive value this part will work
-        while (ArmBars[0].localPosition.z > ArmBarsMin[0])
+        bool Winding = true;
+        while (Winding)
         {
-            foreach (Transform ii in ArmBars)
+            Winding = false;
+            for (int i = 0; i < ArmBars.Length; i++)
             {
-                Vector3 barpos = ii.localPosition;
-                barpos.z = Mathf.MoveTowards(barpos.z, ArmBarsMin[1], 2f * Time.deltaTime);
-                ii.localPosition = barpos;
+                Vector3 barpos = ArmBars[i].localPosition;
+                barpos.z = Mathf.MoveTowards(barpos.z, ArmBarsMin[i], 2f * Time.deltaTime);
+                ArmBars[i].localPosition = barpos;
+                Winding |= barpos.z > ArmBarsMin[i];
                 yield return null;
             }
         }
@@ -474,13 +477,16 @@ public class CraneMulti6 : MonoBehaviour
     }
     IEnumerator windupcraneNegativeValues()
     {//if crane Arms z value is negative value this part will work
-        while (ArmBars[0].localPosition.z < ArmBarsMax[0])
+        bool Winding = true;
+        while (Winding)
         {
-            foreach (Transform ii in ArmBars)
+            Winding = false;
+            for (int i = 0; i < ArmBars.Length; i++)
             {
-                Vector3 barpos = ii.localPosition;
-                barpos.z = Mathf.MoveTowards(barpos.z, ArmBarsMax[1], 2f * Time.deltaTime);
-                ii.localPosition = barpos;
+                Vector3 barpos = ArmBars[i].localPosition;
+                barpos.z = Mathf.MoveTowards(barpos.z, ArmBarsMax[i], 2f * Time.deltaTime);
+                ArmBars[i].localPosition = barpos;
+                Winding |= barpos.z < ArmBarsMax[i];
                 yield return null;
             }
         }

@@ -412,16 +412,19 @@ public class CraneMultiBKUP6 : MonoBehaviour
     {
         Transform[] newarm = ArmBars;
 
-        // The first bar alone decides when to stop, but every bar moves toward ArmBarsMin[1]. The
-        // yield sits inside the for, so each frame moves just one bar.
-        while ((ArmBars[0].localPosition.z > ArmBarsMin[0]))
+        // Every bar moves toward its own ArmBarsMin until all of them are in. The yield sits
+        // inside the for, so each frame moves just one bar.
+        bool winding = true;
+        while (winding)
         {
+            winding = false;
             for (int i = 0; i < newarm.Length; i++)
             {
                 var temp = newarm[i];
                 newposbars = temp.localPosition;
-                newposbars.z = Mathf.MoveTowards(newposbars.z, ArmBarsMin[1], 2f * Time.deltaTime);
+                newposbars.z = Mathf.MoveTowards(newposbars.z, ArmBarsMin[i], 2f * Time.deltaTime);
                 temp.localPosition = newposbars;
+                winding |= newposbars.z > ArmBarsMin[i];
                 yield return null;
             }
         }
@@ -433,14 +436,17 @@ public class CraneMultiBKUP6 : MonoBehaviour
     {
         Transform[] newarm = ArmBars;
 
-        while ((ArmBars[0].localPosition.z < ArmBarsMax[0]))
+        bool winding = true;
+        while (winding)
         {
+            winding = false;
             for (int i = 0; i < newarm.Length; i++)
             {
                 var temp = newarm[i];
                 newposbars = temp.localPosition;
-                newposbars.z = Mathf.MoveTowards(newposbars.z, ArmBarsMax[1], 2f * Time.deltaTime);
+                newposbars.z = Mathf.MoveTowards(newposbars.z, ArmBarsMax[i], 2f * Time.deltaTime);
                 temp.localPosition = newposbars;
+                winding |= newposbars.z < ArmBarsMax[i];
                 yield return null;
             }
         }

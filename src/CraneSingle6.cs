@@ -36,7 +36,7 @@ public class CraneSingle6 : MonoBehaviour
     private float BarsCenterDist;
     private Vector2 NewPos;
     /// <summary>
-    /// 0 = x, 1 = y, 2 = z, set from the bar name prefix in OrganizeAll.
+    /// 0 = x, 1 = y, set from the bar name prefix in OrganizeAll; a "Four" bar slides along y.
     /// </summary>
     private int ThumbAxis = 0;
     private float BarThumbDir;
@@ -379,6 +379,9 @@ public class CraneSingle6 : MonoBehaviour
         }
 
         Bar.position = ControlsCam.ScreenToWorldPoint(lkj);
+        // One part has one direction, so a "Four" bar works along y, as a cross joystick's radius
+        // does in CraneMulti6; z is the depth from the controls camera.
+        if (BarShape == 2) { BarShape = 1; }
         ThumbAxis = BarShape;
         // Bounds are read after moving the bar, so the thumb limits match the new position. An
         // unknown position code keeps the bar where it was.

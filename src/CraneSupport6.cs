@@ -105,7 +105,9 @@ public class CraneSupport6 : MonoBehaviour
         }
         else if (FromOtherCoroutine)
         {
-            AlreadyClosing = false;
+            // The flag clears once both sides are in, so an open asked for while the slower side
+            // still closes stops it first.
+            AlreadyClosing = LeftArms.localPosition.x != LeftArmsClosePos || RightArms.localPosition.x != RightArmsClosePos;
         }
         yield break;
     }
@@ -139,7 +141,9 @@ public class CraneSupport6 : MonoBehaviour
         }
         else if (FromOtherCoroutine)
         {
-            AlreadyOpening = false;
+            // The flag clears once both legs are down, so a close asked for while the slower side
+            // still opens stops it first.
+            AlreadyOpening = LeftLegs.localPosition.y != LeftLegsOpenPos || RightLegs.localPosition.y != RightLegsOpenPos;
         }
         yield break;
     }

@@ -156,9 +156,10 @@ public class DualMachTask6: MonoBehaviour
     }
     public void JobDone()
     {
-        // Block input and the speed check before menus appear, so the swap button cannot return
-        // during completion.
+        // Block input and the speed check before menus appear, and end a wait for the crane's
+        // wind-up, so neither the swap button nor the truck can return after completion.
         StopOperating = true;
+        StopAllCoroutines();
         PauseButtScript.ConnectedTask = null;
         ObjectsSaveLoad.Save();
         PlayerCarScript.StopTheTask();
@@ -252,7 +253,7 @@ public class DualMachTask6: MonoBehaviour
                 CraneHookBottom.SetActive(false);
             }
         }
-        else if (!SingleCraneScript)
+        else if (!SingleCraneScript && !MultipleCraneScript)
         {
             PlayerCarScript.StartTheVehicle(true);
         }

@@ -133,7 +133,7 @@ void SwitchToCar()
 {
 	UsingCrane = false;
 	if (SingleCraneScript)
-	{ SingleCraneScript.StopTheCrane(); }
+	{ SingleCraneScript.StopTheCrane(); PlayerCarScript.StartTheVehicle(true); }
 	else if (MultipleCraneScript)
 	{ 
 	// With the multi-crane, the vehicle only restarts after the crane reports it has closed. Input
@@ -144,9 +144,6 @@ void SwitchToCar()
 	SwitchMachButt.SetActive(false); 
 	MultipleCraneScript.StopTheCrane(true); 
 	}
-	// This starts the vehicle straight away even in the multi-crane case. WaitForWindUpCrane then
-	// starts it a second time once the crane has closed.
-	PlayerCarScript.StartTheVehicle(true);
 	SettingsMenuScript.UsingCarNow = true;
 }
 void SwitchToCrane()

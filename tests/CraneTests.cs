@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
@@ -132,6 +134,74 @@ public class CraneTests : Stage
         Seconds(2);
         Assert.Equal(0, leg.localPosition.y);
         Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void ASingleCraneFourWayBarSlidesItsPartUpAndDown()
+    {
+        CraneSingle6 single = SingleCrane("FourMR", 1);
+        single.CranePartAxis = 1;
+        single.ItsMaxLimit = 10;
+        Load();
+        Host.Step();
+        single.StartTheCrane(false);
+        DragThumb(single.Bar, 0, -1.6f);
+        Seconds(1);
+        Assert.InRange(single.CranePart.localPosition.y, 4.9f, 5.1f);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void EachArmBarWindsInToItsOwnLimitThenTheTruckCraneCloses()
+    {
+        FillMaterialLand6 task = Off("FillTask").AddComponent<FillMaterialLand6>();
+        CraneMulti6 truck = MultiCrane(true, "VertBR"), made = MultiCrane(true, "VertBR");
+        CraneMultiBKUP6 backup = made.gameObject.AddComponent<CraneMultiBKUP6>();
+        foreach (FieldInfo f in typeof(CraneMultiBKUP6).GetFields())
+        {
+            f.SetValue(backup, typeof(CraneMulti6).GetField(f.Name)?.GetValue(made));
+        }
+        UnityEngine.Object.DestroyImmediate(made);
+        truck.ConnectedFillLandTaskScript = backup.ConnectedFillLandTaskScript = task;
+        truck.ArmBarsMin = backup.ArmBarsMin = new[] { 0, 0.5f };
+        truck.ArmBarsMax = backup.ArmBarsMax = new[] { 0, -0.5f };
+        Load();
+        Host.Step();
+        void WindUp(Transform[] bars, Action<bool> stop, float z)
+        {
+            bars[0].localPosition = new Vector3(0, 0, z);
+            bars[1].localPosition = new Vector3(0, 0, 2 * z);
+            task.CraneIsClosedNow = false;
+            stop(true);
+            Seconds(2);
+            Assert.Equal(0, bars[0].localPosition.z);
+            Assert.Equal(z / 2, bars[1].localPosition.z);
+            Assert.True(task.CraneIsClosedNow);
+        }
+        WindUp(truck.ArmBars, truck.StopTheCrane, 1);
+        WindUp(truck.ArmBars, truck.StopTheCrane, -1);
+        WindUp(backup.ArmBars, backup.StopTheCrane, 1);
+        WindUp(backup.ArmBars, backup.StopTheCrane, -1);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void SupportsOfUnevenTravelTurnBackMidwayWithoutStalling()
+    {
+        Transform support = MultiCrane(true, "VertBR").transform.GetChild(0), left = support.GetChild(0), right = support.GetChild(1);
+        right.localPosition = new Vector3(1.3f, 0, 0);
+        right.GetChild(0).localPosition = new Vector3(0, 0.25f, 0);
+        CraneSupport6 legs = support.GetComponent<CraneSupport6>();
+        Load();
+        legs.OpenSupportNow();
+        Seconds(1.4f);
+        legs.CloseSupportNow();
+        Seconds(1.3f);
+        Assert.Equal(0, left.GetChild(0).localPosition.y);
+        legs.OpenSupportNow();
+        Seconds(3);
+        Assert.Equal(-1.54f, left.localPosition.x);
+        Assert.Equal(-0.75f, left.GetChild(0).localPosition.y);
     }
 
     [Fact]
@@ -274,6 +344,17 @@ public class CraneTests : Stage
 
     // ---- Job 33: the dual-machine task ----
 
+    // The level's last task, a DualMachTask6 with its switch button and its truck driving toward the yard.
+    DualMachTask6 DualTask(PlayerCar6 car, GameObject crane, CraneHookBottom6 hook)
+    {
+        DualMachTask6 task = Task<DualMachTask6>(crane, hook, true);
+        task.SwitchMachButtColl = Button("Switch", UI, -8, 2.5f);
+        task.SwitchMachButt = task.SwitchMachButtColl.gameObject;
+        task.MiniMapTargetIcon = Target("Yard");
+        task.PlayerCarScript = car;
+        return task;
+    }
+
     [Fact]
     public void TheSwitchSwapsTruckAndCraneAtRestTheTruckWaitsForTheFoldAndPlacingBothLoadsCompletes()
     {
@@ -282,11 +363,7 @@ public class CraneTests : Stage
         crane.ArmBars[0].localPosition = crane.ArmBars[1].localPosition = new Vector3(0, 0, 1);
         CraneHookBottom6 hook = CraneHook(crane.CameraTargetCrane);
         Transform[] loads = Loads(2);
-        DualMachTask6 task = Task<DualMachTask6>(crane.gameObject, hook, true);
-        task.SwitchMachButtColl = Button("Switch", UI, -8, 2.5f);
-        task.SwitchMachButt = task.SwitchMachButtColl.gameObject;
-        task.MiniMapTargetIcon = Target("Yard");
-        task.PlayerCarScript = car;
+        DualMachTask6 task = DualTask(car, crane.gameObject, hook);
         PlayLevel();
         Collider switchButt = task.SwitchMachButtColl;
         Assert.False(car.StopOperating);
@@ -321,10 +398,32 @@ public class CraneTests : Stage
         Tap(switchButt);
         Carry(hook, load, 0);
         Assert.False(LevelComp.gameObject.activeSelf);
-        Carry(hook, loads[1], 1);
+        hook.SendMessage("OnTriggerEnter", loads[1].GetChild(0).GetComponent<Collider>());
+        Tap(hook.AttachMsgButtColl);
+        PlaceLiftObject6 point = PlacementPoints.GetChild(1).GetComponent<PlaceLiftObject6>();
+        point.SendMessage("OnTriggerEnter", loads[1].GetChild(2).GetComponent<Collider>());
+        Tap(switchButt);
+        Tap(point.DetachMsgButtColl);
         Assert.True(LevelComp.gameObject.activeSelf);
+        Seconds(2);
+        Assert.True(car.StopOperating);
         Assert.False(switchButt.gameObject.activeSelf || hook.gameObject.activeSelf || OptionsButton.activeSelf);
         Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void WithAMultiCraneAndNoHookTheTruckWaitsForTheFold()
+    {
+        PlayerCar6 car = Vehicle();
+        CraneMulti6 crane = MultiCrane(true, "VertBR");
+        DualMachTask6 task = DualTask(car, crane.gameObject, null);
+        PlayLevel();
+        Tap(task.SwitchMachButtColl);
+        crane.CraneBase.localEulerAngles = new Vector3(0, 30, 0);
+        Tap(task.SwitchMachButtColl);
+        Assert.True(car.StopOperating);
+        Seconds(2);
+        Assert.False(car.StopOperating);
     }
 
     [Fact]
@@ -332,11 +431,7 @@ public class CraneTests : Stage
     {
         PlayerCar6 car = Vehicle();
         CraneSingle6 crane = SingleCrane("VertBR", 0);
-        DualMachTask6 task = Task<DualMachTask6>(crane.gameObject, CraneHook(crane.CranePart), true);
-        task.SwitchMachButtColl = Button("Switch", UI, -8, 2.5f);
-        task.SwitchMachButt = task.SwitchMachButtColl.gameObject;
-        task.MiniMapTargetIcon = Target("Yard");
-        task.PlayerCarScript = car;
+        DualMachTask6 task = DualTask(car, crane.gameObject, CraneHook(crane.CranePart));
         PlayLevel();
         Tap(task.SwitchMachButtColl);
         Assert.True(car.StopOperating && crane.CraneControlsObject.activeSelf);

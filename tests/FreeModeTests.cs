@@ -273,4 +273,21 @@ public class FreeModeTests : Stage
         Assert.True(truck.StopOperating && Crane.CraneControlsObject.activeSelf);
         Assert.Same(Crane.CameraTargetCrane, MainCam.Target);
     }
+
+    [Fact]
+    public void BackFromAMultiCraneTheTruckWaitsUntilTheCraneHasFolded()
+    {
+        Owned o = GarageFile(3);
+        o.VehiclesIdentitySeq[2] = 1;
+        o.CurrentVehicleIdentity = 2;
+        CraneMulti6 crane = MultiCrane(true, "VertBR");
+        crane.transform.parent = Cars[2].transform;
+        Relaunch(o, 2);
+        Tap(Dual.SwitchMachButtColl);
+        crane.CraneBase.localEulerAngles = new Vector3(0, 30, 0);
+        Tap(Dual.SwitchMachButtColl);
+        Assert.True(Cars[2].StopOperating);
+        Seconds(2);
+        Assert.False(Cars[2].StopOperating);
+    }
 }
