@@ -21,8 +21,15 @@ CurrCargoCount = TotalCargoCount;
 CargoCountText.text = CurrCargoCount + "/" + TotalCargoCount;
 }
 /// <summary>
-/// Every exit counts, so cargo that leaves and comes back is counted as lost more than once.
+/// Cargo that comes back in counts again. The count never passes the total, so the enters of the
+/// cargo that starts inside add nothing.
 /// </summary>
+void OnTriggerEnter (Collider CollObj){
+	if (CollObj.gameObject.tag == "Cargo" && CurrCargoCount < TotalCargoCount){
+	CurrCargoCount += 1;
+	CargoCountText.text = CurrCargoCount + "/" + TotalCargoCount;
+	}
+}
 void OnTriggerExit (Collider CollObj){
 	if (CollObj.gameObject.tag == "Cargo"){
 	CurrCargoCount -= 1;

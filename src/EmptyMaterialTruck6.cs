@@ -69,6 +69,7 @@ public class EmptyMaterialTruck6: MonoBehaviour
             MaterialPourEffect.Stop();
             CanDropMaterial = false;
             FillRate = 0;
+            MaterialLevelTruck.localScale = new Vector3(1, 1, FillRate);
         }
     }
     public void EmptyMaterial()

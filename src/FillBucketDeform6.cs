@@ -7,7 +7,7 @@ public class FillBucketDeform6: MonoBehaviour
     public GameObject BucketFullNotice;
     public ParticleSystem DustEffect;
 
-    private void Start()
+    private void OnEnable()
     {
         ObjToScale.gameObject.SetActive(true);
     }

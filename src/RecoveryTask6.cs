@@ -163,6 +163,9 @@ public class RecoveryTask6 : MonoBehaviour
     {
         PauseButtScript.ConnectedTask = null;
         StopOperating = true;
+        NowPlay.Stop();
+        FingerId = -1;
+        VariableHolderScript.PedalsTouched = false;
         PullPushButton.SetActive(false);
         ObjectsSaveLoad.Save();
         TaskCompMenu.SetActive(true);
@@ -172,7 +175,12 @@ public class RecoveryTask6 : MonoBehaviour
 
     public void PauseOperation()
     {
+        // The button is let go, as its release is not seen while paused.
         StopOperating = true;
+        PullPushButtonT.localScale = new Vector3(1.0f, 1.0f, 1.0f);
+        NowPlay.Stop();
+        FingerId = -1;
+        VariableHolderScript.PedalsTouched = false;
     }
 
     public void ResumeOperation()

@@ -85,6 +85,7 @@ public class TaskKindsTests : Stage
         Seconds(1);
         Assert.Equal(rope, task.RopeToVehicle.localScale.z);
         Assert.False(task.NowPlay.isPlaying || Holder.PedalsTouched);
+        Tap(task.PullPushButtonColl);
 
         File.Delete(SaveFile);
         Collider wheel = Add<Collider>("ParkingBox", task.ConnVehicleT.gameObject);
@@ -93,7 +94,7 @@ public class TaskKindsTests : Stage
         parking.SendMessage("OnTriggerEnter", wheel);
         Assert.False(TaskComp.gameObject.activeSelf);
         parking.SendMessage("OnTriggerEnter", wheel);
-        Assert.False(task.PullPushButton.activeSelf);
+        Assert.False(task.PullPushButton.activeSelf || task.NowPlay.isPlaying || Holder.PedalsTouched);
         AssertPaidAndMovedOn(700);
     }
 
@@ -107,6 +108,12 @@ public class TaskKindsTests : Stage
         Seconds(1);
         Assert.Equal(15.1f, task.RopeToVehicle.localScale.z, 3);
         Assert.True(task.ConnVehicleRB.velocity == new Vector3(-1, 0, 0));
+        Tap(PauseButton);
+        Release(task.PullPushButtonColl, 1);
+        Tap(PauseMenu.CloseButtColl);
+        float rope = task.RopeToVehicle.localScale.z;
+        Seconds(1);
+        Assert.Equal(rope, task.RopeToVehicle.localScale.z);
     }
 
     FillMaterialLand6 Land()
@@ -266,6 +273,8 @@ public class TaskKindsTests : Stage
 
         bucket.SetActive(false);
         Assert.False(dirt.gameObject.activeSelf);
+        bucket.SetActive(true);
+        Assert.True(dirt.gameObject.activeSelf);
     }
 
     [Fact]
@@ -331,6 +340,10 @@ public class TaskKindsTests : Stage
         Assert.Equal("2/2", drop.CargoCountText.text);
         car.StartTheTask(Target("Yard"), false);
 
+        trigger.SendMessage("OnTriggerEnter", boxes[1]);
+        trigger.SendMessage("OnTriggerExit", boxes[0]);
+        trigger.SendMessage("OnTriggerEnter", boxes[0]);
+        Assert.Equal("2/2", drop.CargoCountText.text);
         trigger.SendMessage("OnTriggerExit", boxes[0]);
         trigger.SendMessage("OnTriggerExit", car.ColliderWheels[0]);
         Assert.Equal("1/2", drop.CargoCountText.text);
