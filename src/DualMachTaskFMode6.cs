@@ -133,7 +133,7 @@ void SwitchToCar()
 {
 	UsingCrane = false;
 	if (SingleCraneScript)
-	{ SingleCraneScript.StopTheCrane(); PlayerCarScript.StartTheVehicle(true); }
+	{ SingleCraneScript.StopTheCrane(); }
 	else if (MultipleCraneScript)
 	{ 
 	// With the multi-crane, the vehicle only restarts after the crane reports it has closed. Input
@@ -144,6 +144,9 @@ void SwitchToCar()
 	SwitchMachButt.SetActive(false); 
 	MultipleCraneScript.StopTheCrane(true); 
 	}
+	// The multi-crane's vehicle is started by WaitForWindUpCrane once the crane has closed.
+	if (!MultipleCraneScript)
+	{ PlayerCarScript.StartTheVehicle(true); }
 	SettingsMenuScript.UsingCarNow = true;
 }
 void SwitchToCrane()
