@@ -96,11 +96,11 @@ public class CraneMulti6 : MonoBehaviour
             { // if what touched it
                 if (MyTouch.phase == TouchPhase.Began)
                 { //and the touch is just began
-                    for (int ss = 0; ss < ArrayLength; ss++)
+                    for (int j = 0; j < ArrayLength; j++)
                     {
-                        if (hit.collider == ThumbColls[ss])
+                        if (hit.collider == ThumbColls[j])
                         { //and it touched a joystick thumb
-                            TouchStarted(ss, MyTouch.fingerId); //start to go to the TouchStarted function
+                            TouchStarted(j, MyTouch.fingerId); //start to go to the TouchStarted function
                             break;
                         }
                     }

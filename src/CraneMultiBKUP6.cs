@@ -84,10 +84,10 @@ public class CraneMultiBKUP6 : MonoBehaviour
         for (int i = 0; i < Input.touchCount; i++)
         {
             Touch touch = Input.GetTouch(i);
-            Ray hitaray = ControlsCam.ScreenPointToRay(touch.position);
+            Ray ray = ControlsCam.ScreenPointToRay(touch.position);
             RaycastHit hit;
 
-            if (Physics.Raycast(hitaray, out hit, 10))
+            if (Physics.Raycast(ray, out hit, 10))
             {
                 if (touch.phase == TouchPhase.Began)
                 {
@@ -539,12 +539,12 @@ public class CraneMultiBKUP6 : MonoBehaviour
 
     private void SetPosition(int BarSeq, int BarShape, string BarPosition, Renderer ItsRenderer)
     {
-        // World min and max are projected to screen space; the names are swapped, but only the
-        // absolute differences below are used, so order does not matter.
-        Vector3 getmaxpos = ControlsCam.WorldToScreenPoint(ItsRenderer.bounds.min);
-        Vector3 getminpos = ControlsCam.WorldToScreenPoint(ItsRenderer.bounds.max);
-        float getthexwidth = Mathf.Abs(getminpos.x - getmaxpos.x);
-        float getheightofy = Mathf.Abs(getminpos.y - getmaxpos.y);
+        // World min and max are projected to screen space; only the absolute differences below
+        // are used, so order does not matter.
+        Vector3 ScreenMin = ControlsCam.WorldToScreenPoint(ItsRenderer.bounds.min);
+        Vector3 ScreenMax = ControlsCam.WorldToScreenPoint(ItsRenderer.bounds.max);
+        float getthexwidth = Mathf.Abs(ScreenMax.x - ScreenMin.x);
+        float getheightofy = Mathf.Abs(ScreenMax.y - ScreenMin.y);
         float xRes = Screen.width;
         float yRes = Screen.height;
         float xcorrectness = 0;

@@ -191,10 +191,10 @@ public class CraneSingle6 : MonoBehaviour
             else if (DumperTruck)
             {
                 // Dumper uses its own faster 20 degrees-per-second step.
-                float ts0 = Time.deltaTime * 20f;
-                NewRot2.x -= ts0 * BarThumbDir;
+                float DumperTs = Time.deltaTime * 20f;
+                NewRot2.x -= DumperTs * BarThumbDir;
                 NewRot2.x = Mathf.Clamp(NewRot2.x, 0f, 50f);
-                SecondCranePart.localRotation = Quaternion.RotateTowards(SecondCranePart.localRotation, Quaternion.Euler(NewRot2), ts0);
+                SecondCranePart.localRotation = Quaternion.RotateTowards(SecondCranePart.localRotation, Quaternion.Euler(NewRot2), DumperTs);
             }
         }
     }
@@ -351,34 +351,34 @@ public class CraneSingle6 : MonoBehaviour
 
         // Keeps the bar's screen depth z so ScreenToWorldPoint returns a point at the same
         // distance from the camera.
-        Vector3 lkj = ControlsCam.WorldToScreenPoint(Bar.position);
+        Vector3 BarScreenPos = ControlsCam.WorldToScreenPoint(Bar.position);
         if (BarPosition == "BL")
         {
-            lkj.x = PositionX;
-            lkj.y = PositionY;
+            BarScreenPos.x = PositionX;
+            BarScreenPos.y = PositionY;
         }
         else if (BarPosition == "BR")
         {
-            lkj.x = ScrWidth - PositionX;
-            lkj.y = PositionY;
+            BarScreenPos.x = ScrWidth - PositionX;
+            BarScreenPos.y = PositionY;
         }
         else if (BarPosition == "BM")
         {
-            lkj.x = ScrWidth / 2;
-            lkj.y = PositionY;
+            BarScreenPos.x = ScrWidth / 2;
+            BarScreenPos.y = PositionY;
         }
         else if (BarPosition == "ML")
         {
-            lkj.x = PositionX;
-            lkj.y = ScrHeight / 2;
+            BarScreenPos.x = PositionX;
+            BarScreenPos.y = ScrHeight / 2;
         }
         else if (BarPosition == "MR")
         {
-            lkj.x = ScrWidth - PositionX;
-            lkj.y = ScrHeight / 2;
+            BarScreenPos.x = ScrWidth - PositionX;
+            BarScreenPos.y = ScrHeight / 2;
         }
 
-        Bar.position = ControlsCam.ScreenToWorldPoint(lkj);
+        Bar.position = ControlsCam.ScreenToWorldPoint(BarScreenPos);
         // One part has one direction, so a "Four" bar works along y, as a cross joystick's radius
         // does in CraneMulti6; z is the depth from the controls camera.
         if (BarShape == 2) { BarShape = 1; }

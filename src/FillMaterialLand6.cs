@@ -76,17 +76,17 @@ public class FillMaterialLand6 : MonoBehaviour
 
         if (XtraObjsToEnable.Length > 0)
         {
-            foreach (GameObject Mynd in XtraObjsToEnable)
+            foreach (GameObject XtraObj in XtraObjsToEnable)
             {
-                Mynd.SetActive(true);
+                XtraObj.SetActive(true);
             }
         }
 
         if (XtraObjsToDisable.Length > 0)
         {
-            foreach (GameObject Mynd in XtraObjsToDisable)
+            foreach (GameObject XtraObj in XtraObjsToDisable)
             {
-                Mynd.SetActive(false);
+                XtraObj.SetActive(false);
             }
         }
     }

@@ -13,9 +13,9 @@ private bool PlayerIsNearBy = false;
 void Awake()
 {
 	// The children are collected once here, so symbols added later are not turned.
-	int chiC = transform.childCount;
-	FakeVehicleSymbols = new Transform[chiC];
-	for (int i = 0; i < chiC; i++)
+	int ChildCount = transform.childCount;
+	FakeVehicleSymbols = new Transform[ChildCount];
+	for (int i = 0; i < ChildCount; i++)
 	{
 	FakeVehicleSymbols[i] = transform.GetChild(i);
 	}

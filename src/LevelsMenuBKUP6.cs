@@ -42,10 +42,10 @@ public class LevelsMenuBKUP6 : MonoBehaviour
 		{
 			Touch touch = Input.GetTouch(i);
 			Ray ray = ControlsCam.ScreenPointToRay(touch.position);
-			RaycastHit hitrayU;
+			RaycastHit hit;
 			// Only touches that hit a collider within 10 units move the strip or pick a level.
 			// Release is checked outside this block, so it is handled wherever the finger ends.
-			if (Physics.Raycast(ray, out hitrayU, 10))
+			if (Physics.Raycast(ray, out hit, 10))
 			{
 				if (touch.phase == TouchPhase.Began)
 				{
@@ -53,7 +53,7 @@ public class LevelsMenuBKUP6 : MonoBehaviour
 					FingerID = touch.fingerId;
 					for (int levelnum = 0; levelnum < ArrayLength; levelnum++)
 					{
-						if (hitrayU.collider == LevelPhotosColl[levelnum])
+						if (hit.collider == LevelPhotosColl[levelnum])
 						{
 							// Loads the scene whose build index equals the touched child's
 							// position in the strip.

@@ -99,12 +99,12 @@ public class MainCameraBKUP6 : MonoBehaviour
 	{
 		if (!Target)
 			return;
-		Vector3 TargetVelocityA = Target.InverseTransformDirection(TargetRB.velocity);
+		Vector3 TargetLocalVelocity = Target.InverseTransformDirection(TargetRB.velocity);
 		// The view flips only when the local forward speed is at least 3 either way, to face the
 		// direction of travel.
-		if (TargetVelocityA.z >= 3 || TargetVelocityA.z <= -3f)
+		if (TargetLocalVelocity.z >= 3 || TargetLocalVelocity.z <= -3f)
 		{
-			if (TargetVelocityA.z >= 3)
+			if (TargetLocalVelocity.z >= 3)
 			{
 				if (DirVector.z > 0)
 				{
@@ -113,7 +113,7 @@ public class MainCameraBKUP6 : MonoBehaviour
 					y = Mathf.Clamp(y, -y, -y);
 				}
 			}
-			else if (TargetVelocityA.z <= -3)
+			else if (TargetLocalVelocity.z <= -3)
 			{
 				if (DirVector.z < 0)
 				{

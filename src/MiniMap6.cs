@@ -29,13 +29,13 @@ InitializeTheVariables();
 }
 }
 void Start () {
-float CurrLeft = 0.333f;
+float HeightRatio = 0.333f;
 // Makes a square viewport one third of the screen height, in the top right with a 0.01 margin.
-float CurrHeight = Screen.height * CurrLeft;
+float CurrHeight = Screen.height * HeightRatio;
 float CurrWidth = CurrHeight / Screen.width;
 float CurrX = 0.99f - CurrWidth;
-float CurrY = 0.99f - CurrLeft;
-MiniCam.rect = new Rect(CurrX, CurrY, CurrWidth, CurrLeft);
+float CurrY = 0.99f - HeightRatio;
+MiniCam.rect = new Rect(CurrX, CurrY, CurrWidth, HeightRatio);
 }
 void Update () {
 	if(!PlayerCar){

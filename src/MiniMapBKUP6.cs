@@ -71,14 +71,14 @@ public class MiniMapBKUP6 : MonoBehaviour
         {
             Touch touch = Input.GetTouch(i);
             Ray ray = ControlsCam.ScreenPointToRay(touch.position);
-            RaycastHit hitrayU;
-            if (Physics.Raycast(ray, out hitrayU, 10))
+            RaycastHit hit;
+            if (Physics.Raycast(ray, out hit, 10))
             {
                 if (touch.phase == TouchPhase.Began)
                 {
                     if (!FullScreen)
                     {
-                        if (hitrayU.collider == MiniCamCollObjColl)
+                        if (hit.collider == MiniCamCollObjColl)
                         {
                             MiniCamMask.SetActive(false);
                             MiniCamOutLine.SetActive(false);
@@ -97,9 +97,9 @@ public class MiniMapBKUP6 : MonoBehaviour
 
                       		// Puts each icon back at its target's stored position for the full map
                       		// view.
-                      		for (int i2 = 0; i2 < TotalIcons; i2++)
+                      		for (int j = 0; j < TotalIcons; j++)
                             {									
-								InCarIconChilds[i2].position = TargetIconsPos[i2];
+								InCarIconChilds[j].position = TargetIconsPos[j];
 							}
 
 							FullScreen = true;
@@ -107,7 +107,7 @@ public class MiniMapBKUP6 : MonoBehaviour
                     }
                     else if(FullScreen)
                     {
-						if (hitrayU.collider == CloseButtonColl)
+						if (hit.collider == CloseButtonColl)
 						{
                             MiniCam.rect = SavedRect;
                             MiniCam.orthographicSize = SavedSize;

@@ -223,7 +223,7 @@ public class PlayerCar6 : MonoBehaviour
 	public float MinEngineRPM = 100f;
 
 	private int MoveTheCar = 0;
-	private int movethecar = 1;
+	private int GearDirection = 1;
 	public float CameraDistance;
 	[HideInInspector]
 	public float CarSpeed = 0;
@@ -610,9 +610,9 @@ public class PlayerCar6 : MonoBehaviour
 
 		if (ThisPedal == GasPedalT)
 		{
-			// movethecar holds the direction chosen by the gear lever; MoveTheCar is only set to
+			// GearDirection holds the direction chosen by the gear lever; MoveTheCar is only set to
 			// it while the gas pedal is held.
-			MoveTheCar = movethecar;
+			MoveTheCar = GearDirection;
 			if (CarSpeed < 2)
 			{
 				ThroughSmokeNow();
@@ -645,7 +645,7 @@ public class PlayerCar6 : MonoBehaviour
 		if (GearLeverT.position == GearLeverFwdPosObj.position)
 		{
 			GearLeverT.position = GearLeverRevPosObj.position;
-			movethecar = -1;
+			GearDirection = -1;
 			RevLights.SetActive(true);
 
 			RevAlarm.Play();
@@ -653,7 +653,7 @@ public class PlayerCar6 : MonoBehaviour
 		else if (GearLeverT.position == GearLeverRevPosObj.position)
 		{
 			GearLeverT.position = GearLeverFwdPosObj.position;
-			movethecar = 1;
+			GearDirection = 1;
 
 			RevLights.SetActive(false);
 			RevAlarm.Stop();
@@ -697,7 +697,7 @@ public class PlayerCar6 : MonoBehaviour
 	void ResetGearAndPedals()
 	{
 		GearLeverT.position = GearLeverFwdPosObj.position;
-		movethecar = 1;
+		GearDirection = 1;
 		RevLights.SetActive(false);
 		RevAlarm.Stop();
 		MoveTheCar = 0;

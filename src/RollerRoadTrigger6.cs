@@ -8,7 +8,7 @@ public class RollerRoadTrigger6 : MonoBehaviour
     [HideInInspector] public CarTask6 ConnTaskScript;
     public GameObject RollerDrumCollObj;
     private int CountToComplete;
-    private int CurrentBoxesCount;
+    private int CurrentRollersCount;
     // Use this for initialization
     void Start()
     {
@@ -26,12 +26,12 @@ public class RollerRoadTrigger6 : MonoBehaviour
     {
         if (col.gameObject.tag == "Roller")
         {
-            CurrentBoxesCount += 1;
+            CurrentRollersCount += 1;
             col.gameObject.SetActive(false);
         }
         // Runs on every trigger entry, so JobDone is called again on any later contact once the
         // count is reached.
-        if (CurrentBoxesCount >= CountToComplete)
+        if (CurrentRollersCount >= CountToComplete)
         {
             ConnTaskScript.JobDone();
         }

@@ -35,7 +35,7 @@ public class SDKManager : MonoBehaviour
     private string[] adnum_1 = { "渠道一", "渠道二", "渠道三", "渠道四" };
     private string[] adnum_2 = { "合作方一", "合作方二", "合作方三", "合作方四" };
     int count_1 = 0;
-    int count_2 = 0;
+    int upDownCount = 0;
 
     private static SDKManager instance; // 静态实例
 
@@ -374,10 +374,10 @@ public class SDKManager : MonoBehaviour
     /// </summary>
     public void UpDown()
     {
-        count_2++;
-        if (count_2 >= 4)
+        upDownCount++;
+        if (upDownCount >= 4)
         {
-            count_2 = 0;
+            upDownCount = 0;
             AdShowRequest_Unity(3, 4003);
         }
     }

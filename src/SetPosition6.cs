@@ -30,14 +30,14 @@ public class SetPosition6 : MonoBehaviour
         string ObjName = ThisTransform.gameObject.name;
 
         ThisRenderer = GetComponent<Renderer>();
-        Vector3 TopRightCorner, BottomLeftCorner;
+        Vector3 ScreenMin, ScreenMax;
         float CollX, CollY, ScreenX, ScreenY, XDistFromEdge, YDistFromEdge;
 
-        TopRightCorner = ControlsCam.WorldToScreenPoint(ThisRenderer.bounds.min);
-        BottomLeftCorner = ControlsCam.WorldToScreenPoint(ThisRenderer.bounds.max);
+        ScreenMin = ControlsCam.WorldToScreenPoint(ThisRenderer.bounds.min);
+        ScreenMax = ControlsCam.WorldToScreenPoint(ThisRenderer.bounds.max);
 
-        CollX = Mathf.Abs(BottomLeftCorner.x - TopRightCorner.x);
-        CollY = Mathf.Abs(BottomLeftCorner.y - TopRightCorner.y);
+        CollX = Mathf.Abs(ScreenMax.x - ScreenMin.x);
+        CollY = Mathf.Abs(ScreenMax.y - ScreenMin.y);
         ScreenX = Screen.width;
         ScreenY = Screen.height;
 

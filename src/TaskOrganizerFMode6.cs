@@ -204,20 +204,20 @@ public class TaskOrganizerFMode6 : MonoBehaviour
                     {
                         if (CanUseTouch)
                         {
-                            for (int i1 = 0; i1 < ArrayLength; i1++)
+                            for (int j = 0; j < ArrayLength; j++)
                             {
-                                if (Hit.collider == BuyButtonsColl[i1])
+                                if (Hit.collider == BuyButtonsColl[j])
                                 {
-                                    VehicleToBuySeq = i1;
+                                    VehicleToBuySeq = j;
                                     CheckIfEnoughMoney();
 
                                     SDKManager.GetInstance().AdShowRequest_Unity(3, 4002);
                                     break;
                                 }
                                 else
-                                if (Hit.collider == DriveButtonsColl[i1])
+                                if (Hit.collider == DriveButtonsColl[j])
                                 {
-                                    DriveThisVehicle(i1);
+                                    DriveThisVehicle(j);
                                     ResetCurrentVehiclePos();
 
                                     SDKManager.GetInstance().AdShowRequest_Unity(3, 4002);

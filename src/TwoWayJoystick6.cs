@@ -69,10 +69,10 @@ public class TwoWayJoystick6 : MonoBehaviour
 					{
 						if(FingerID == t.fingerId)
 						{
-							Vector2 T = ControlsCam.ScreenToWorldPoint(t.position);
-							Vector2 CT = Thumb.position;
-							CT.x = Mathf.Clamp(T.x,MaxLeft,MaxRight);
-							Thumb.position = CT;
+							Vector2 TouchPos = ControlsCam.ScreenToWorldPoint(t.position);
+							Vector2 ThumbPos = Thumb.position;
+							ThumbPos.x = Mathf.Clamp(TouchPos.x,MaxLeft,MaxRight);
+							Thumb.position = ThumbPos;
 						}
 					}
 					

@@ -29,11 +29,11 @@ MenuSoundClip = AudioSound.clip;
 void Update () {
 	for (int x=0; x < Input.touchCount; x++){
 	Touch touch = Input.GetTouch(x);
-	Ray cam = ControlsCam.ScreenPointToRay(touch.position);
+	Ray ray = ControlsCam.ScreenPointToRay(touch.position);
 	RaycastHit hit;
 		// Only touches whose ray hits a collider within 10 units start or move the drag, but
 		// release is checked for every touch.
-		if (Physics.Raycast(cam, out hit, 10)){
+		if (Physics.Raycast(ray, out hit, 10)){
 			if (touch.phase == TouchPhase.Began){
 			// A new press cancels any running spring-back so it does not fight the finger.
 			StopAllCoroutines();
