@@ -107,7 +107,7 @@ public class CraneMultiBKUP6 : MonoBehaviour
                     // touch elsewhere does not move it.
                     if (FingerIds[Selected] == touch.fingerId)
                     {
-                        Vector2 touchposition = (Vector2)ControlsCam.ScreenToWorldPoint(touch.position);
+                        Vector2 touchposition = ControlsCam.ScreenToWorldPoint(touch.position);
 
                         if (BarsShape[Selected] == 0)
                         {
@@ -410,20 +410,17 @@ public class CraneMultiBKUP6 : MonoBehaviour
 
     IEnumerator windupcranePositiveValues()     // When The ArmBars Move With Z Axis
     {
-        Transform[] newarm = ArmBars;
-
         // Every bar moves toward its own ArmBarsMin until all of them are in. The yield sits
         // inside the for, so each frame moves just one bar.
         bool winding = true;
         while (winding)
         {
             winding = false;
-            for (int i = 0; i < newarm.Length; i++)
+            for (int i = 0; i < ArmBars.Length; i++)
             {
-                var temp = newarm[i];
-                newposbars = temp.localPosition;
+                newposbars = ArmBars[i].localPosition;
                 newposbars.z = Mathf.MoveTowards(newposbars.z, ArmBarsMin[i], 2f * Time.deltaTime);
-                temp.localPosition = newposbars;
+                ArmBars[i].localPosition = newposbars;
                 winding |= newposbars.z > ArmBarsMin[i];
                 yield return null;
             }
@@ -434,18 +431,15 @@ public class CraneMultiBKUP6 : MonoBehaviour
 
     IEnumerator windupcraneNegativeValues()     // When The ArmBars Move With Z Axis
     {
-        Transform[] newarm = ArmBars;
-
         bool winding = true;
         while (winding)
         {
             winding = false;
-            for (int i = 0; i < newarm.Length; i++)
+            for (int i = 0; i < ArmBars.Length; i++)
             {
-                var temp = newarm[i];
-                newposbars = temp.localPosition;
+                newposbars = ArmBars[i].localPosition;
                 newposbars.z = Mathf.MoveTowards(newposbars.z, ArmBarsMax[i], 2f * Time.deltaTime);
-                temp.localPosition = newposbars;
+                ArmBars[i].localPosition = newposbars;
                 winding |= newposbars.z < ArmBarsMax[i];
                 yield return null;
             }

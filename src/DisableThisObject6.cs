@@ -34,7 +34,7 @@ public class DisableThisObject6 : MonoBehaviour
     {
         // Loops forever: after SetActive(false) stops the coroutine, the next OnEnable starts a
         // fresh countdown, so the object can be reused.
-        for (; true;)
+        while (true)
         {
             // 如果有动画，执行动画，动画完成后关闭游戏物体
             if (ThisAnimation != null)

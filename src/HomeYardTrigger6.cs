@@ -23,12 +23,12 @@ void Awake()
 
 void OnTriggerEnter(Collider collision)
 {
-	if (collision.GetComponent<Collider>().tag == "Vehicle")
+	if (collision.tag == "Vehicle")
 	{ PlayerIsNearBy = true; }
 }
 void OnTriggerExit(Collider collision)
 {
-	if (collision.GetComponent<Collider>().tag == "Vehicle")
+	if (collision.tag == "Vehicle")
 	{ PlayerIsNearBy = false; }
 }
 

@@ -26,8 +26,7 @@ public class SetPosition6 : MonoBehaviour
     {
         #region General Variables
 
-        var ThisTransform = transform;
-        string ObjName = ThisTransform.gameObject.name;
+        ThisTransform = transform;
 
         ThisRenderer = GetComponent<Renderer>();
         Vector3 ScreenMin, ScreenMax;

@@ -230,9 +230,7 @@ public class TaskOrganizer6 : MonoBehaviour
 		} 
 
 		int sourcelength = data.rotx.Length;
-		int sizediff = sourcelength;
 		int sourcelengthEnabDisabObjects = data.EnabDisabObjectsStatus.Length;
-		int sizediffEnabDisabObjects = sourcelengthEnabDisabObjects;
 
 		float[] rotx = new float[sourcelength];
 		float[] roty = new float[sourcelength];
@@ -282,7 +280,7 @@ public class TaskOrganizer6 : MonoBehaviour
 			data.EnabDisabObjectsStatus [j] = EnabDisabObjectsStatus [j];
 		}
 
-		for (int i = sizediff; i < NormalObjectsLength; i++)
+		for (int i = sourcelength; i < NormalObjectsLength; i++)
 		{
 			if (NormalObjects[i].parent)
 			{
@@ -305,7 +303,7 @@ public class TaskOrganizer6 : MonoBehaviour
 			data.roty[i] = NormalObjects [i].eulerAngles.y;
 			data.rotz[i] = NormalObjects [i].eulerAngles.z;
 		}
-		for (int j = sizediffEnabDisabObjects; j < EnabDisabObjectsLength; j++)
+		for (int j = sourcelengthEnabDisabObjects; j < EnabDisabObjectsLength; j++)
 		{
 			if (EnabDisabObjects[j].activeSelf)
 			{

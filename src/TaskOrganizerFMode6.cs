@@ -96,7 +96,7 @@ public class TaskOrganizerFMode6 : MonoBehaviour
             QualitySettings.shadows = ShadowQuality.HardOnly;
         }
 
-        AudioListener.volume = (float)PlayerPrefs.GetInt("VolumeSettings", 1);
+        AudioListener.volume = PlayerPrefs.GetInt("VolumeSettings", 1);
     }
 
     private void Start()
@@ -140,7 +140,7 @@ public class TaskOrganizerFMode6 : MonoBehaviour
             QualitySettings.shadows = ShadowQuality.HardOnly;
         }
 
-        AudioListener.volume = (float)PlayerPrefs.GetInt("VolumeSettings", 1);
+        AudioListener.volume = PlayerPrefs.GetInt("VolumeSettings", 1);
 
         if(PlayerPrefs.HasKey("CompanyName"))
         {
