@@ -37,7 +37,7 @@ public class BarriersUpDown6 : MonoBehaviour
       // until both have left.
       if (EnterCount == ExitCount)
       {
-        StartCoroutine(closeit(Quaternion.Euler(Vector3.zero)));
+        StartCoroutine(closeit(Quaternion.identity));
       }
     }
   } // End of OnTriggerExit()

@@ -179,7 +179,7 @@ public class DayNightBkUp6 : MonoBehaviour
 			MaterialItem.SetColor("_Emission", TreeGlowColor);
 		}
 
-		Color32 CloudGlowColor = new Color(1f, 1f, 1f, 1f);
+		Color32 CloudGlowColor = Color.white;
 		foreach (Material MaterialItem in AllClouds)
 		{
 			MaterialItem.SetColor("_Emission", CloudGlowColor);

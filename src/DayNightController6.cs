@@ -137,7 +137,7 @@ Color32 TreeColorSt = new Color(0.34f, 0.34f, 0.34f, 0f);
 	foreach (Material TreeMats in AllTrees){
 	TreeMats.SetColor("_Emission", TreeColorSt);
 	}
-CloudsScript.ChangeColour(new Color(1f, 1f, 1f, 1f));
+CloudsScript.ChangeColour(Color.white);
 }
 public void ChangeTimeSettings(int PreviousTimeSetting, int NewTimeSetting){
 // Stops the cycle coroutine so fixed modes are not overwritten on the next frame.

@@ -78,7 +78,7 @@ public void StartTheTask(Transform playercar, Transform targeticon){
 
 InCarItemsObj.parent = playercar;
 InCarItemsObj.localPosition = Vector3.zero;
-InCarItemsObj.localRotation = Quaternion.Euler(Vector3.zero);
+InCarItemsObj.localRotation = Quaternion.identity;
 InCarItemsObj.gameObject.SetActive(true);
 
 TargetIconsT[ChangeableIconArrayIndex] = targeticon;

@@ -192,7 +192,7 @@ public class MiniMapBKUP6 : MonoBehaviour
         ChangeableIconArrayIndex = InCarIconParents.Length - 1;
         MiniMapItemsObj.parent = playercar;
         MiniMapItemsObj.localPosition = Vector3.zero;
-        MiniMapItemsObj.localRotation = Quaternion.Euler(Vector3.zero);
+        MiniMapItemsObj.localRotation = Quaternion.identity;
         MiniMapItemsObj.gameObject.SetActive(true);
         if (targeticon)
         {

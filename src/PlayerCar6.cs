@@ -122,7 +122,7 @@ public class InCarCamera6 : MonoBehaviour
 	{
 		while (InCarCam.localRotation.y != 0)
 		{
-			InCarCam.localRotation = Quaternion.Slerp(InCarCam.localRotation, Quaternion.Euler(0, 0, 0), 10 * Time.deltaTime);
+			InCarCam.localRotation = Quaternion.Slerp(InCarCam.localRotation, Quaternion.identity, 10 * Time.deltaTime);
 			yield return null;
 		}
 	}

@@ -141,7 +141,7 @@ public class PlayerCarFuel6 : MonoBehaviour
     // Restores the Animator and the full scale so the bar looks normal after a refuel turns it
     // back on.
     FuelConsumptionBars[0].GetComponent<Animator>().enabled = true;
-    FuelConsumptionBars[0].transform.localScale = new Vector3(1, 1, 1);
+    FuelConsumptionBars[0].transform.localScale = Vector3.one;
     LastBarBlinking = false;
   }
 

@@ -108,7 +108,7 @@ public class RecoveryTask6 : MonoBehaviour
             {
                 if (FingerId == touch.fingerId)
                 {
-                    PullPushButtonT.localScale = new Vector3(1.0f, 1.0f, 1.0f);
+                    PullPushButtonT.localScale = Vector3.one;
                     NowPlay.Stop();
                     FingerId = -1;
                     VariableHolderScript.PedalsTouched = false;
@@ -177,7 +177,7 @@ public class RecoveryTask6 : MonoBehaviour
     {
         // The button is let go, as its release is not seen while paused.
         StopOperating = true;
-        PullPushButtonT.localScale = new Vector3(1.0f, 1.0f, 1.0f);
+        PullPushButtonT.localScale = Vector3.one;
         NowPlay.Stop();
         FingerId = -1;
         VariableHolderScript.PedalsTouched = false;

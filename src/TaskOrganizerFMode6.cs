@@ -113,7 +113,7 @@ public class TaskOrganizerFMode6 : MonoBehaviour
             {
                 AddNewVehicles();
             }
-            else if (PlayerPrefs.GetInt("VehiclesAddVer", 0) == 1)
+            else if (PlayerPrefs.GetInt("VehiclesAddVer", 0) == VehiclesAdditionVersion)
             {
                 if (PlayerPrefs.GetInt("StartPosVer", 0) < StartPosFixVersion)
                 {
@@ -462,7 +462,7 @@ public class TaskOrganizerFMode6 : MonoBehaviour
     private void OneTimeSettingsOnly()
     {       
         PlayerPrefs.SetInt(LevelName, 0);
-        PlayerPrefs.SetInt("VehiclesAddVer", 1);
+        PlayerPrefs.SetInt("VehiclesAddVer", VehiclesAdditionVersion);
 
         DataToFromDisk.VehiclesIdentitySeq = new int[ArrayLength];//0 denotes vehicle not bought, 1 denotes bought
 

@@ -193,7 +193,7 @@ namespace UnityEngine
             this.w = w;
         }
 
-        internal static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
+        public static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
 
         internal Quaternion Normalized()
         {
@@ -406,6 +406,7 @@ namespace UnityEngine
         }
 
         public static Color green { get { return new Color(0, 1, 0, 1); } }
+        public static Color white { get { return new Color(1, 1, 1, 1); } }
 
         public static implicit operator Color32(Color c)
         {
