@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityStandIn;
 using Xunit;
 
-// Issue 3, part of job 31: the rope that the cranes wind through RopeController. The hook is the
+// Part of job 31: the rope that the cranes wind through RopeController. The hook is the
 // crane's camera target, 4 up.
 public class RopeTests : Stage
 {
